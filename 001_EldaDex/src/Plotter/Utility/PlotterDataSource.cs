@@ -1,0 +1,11 @@
+namespace EldaDex.Plotter.Utility
+{
+    /// <summary>
+    /// Names where plotted data comes from.
+    /// </summary>
+    public enum PlotterDataSource
+    {
+        SolmeLix,
+        Custom
+    }
+}

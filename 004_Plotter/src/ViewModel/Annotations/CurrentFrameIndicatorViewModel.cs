@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Media;
+using Plotter.ViewModel.Utility;
+using Plotter.ViewModel.Utility.Helper;
+using Plotter.ViewModel.Utility.Message;
+using Plotter.ViewModel.Plots;
+using SciChart.Charting.Model.ChartSeries;
+using Plotter.ViewModel.Collection;
+
+namespace Plotter.ViewModel.Annotations
+{
+    /// <summary>
+    /// A vertical line that marks the current frame, moved by the overview when CurrentXFrame
+    /// changes.
+    /// </summary>
+    class CurrentFrameIndicatorViewModel : VerticalLineAnnotationViewModel
+    {
+        public CurrentFrameIndicatorViewModel()
+        {
+            // Opaque orange, drawn twice as thick as event markers.
+            Stroke = Color.FromArgb(255, 255, 165, 0);
+            StrokeThickness = 2;
+            Y1 = 0;
+        }
+
+        public string Name { get; set; }
+    }
+}

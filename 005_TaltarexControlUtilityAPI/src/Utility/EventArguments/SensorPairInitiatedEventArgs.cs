@@ -1,0 +1,12 @@
+namespace TaltarexControlUtility_API.Utility.EventArguments
+{
+    public class SensorPairInitiatedEventArgs
+    {
+        public SensorPairInitiatedEventArgs(int sensorNumber)
+        {
+            SensorNumber = sensorNumber;
+        }
+
+        public int SensorNumber { get; }
+    }
+}
