@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using TaltarexControlUtility_API.Bridge.EventArguments;
 using TaltarexControlUtility_API.ViewModel;
+using TaltarexControlUtility_API.ViewModel.Configuration.Interfaces;
 using TaltarexControlUtility_API.ViewModel.Pairing;
 
 namespace TaltarexControlUtility_API.Bridge
@@ -29,5 +30,10 @@ namespace TaltarexControlUtility_API.Bridge
         Task<ITCUSensorBridge> PairAsync(int sensorNumber);
 
         Task ShowErrorMessage(ErrorMessageViewModel errorMessage);
+
+        /// <summary>
+        /// Shows a sensor's configuration view until it raises ConfigurationViewClosed.
+        /// </summary>
+        void OpenConfiguration(IConfigurationViewModel configurationViewModel);
     }
 }

@@ -29,5 +29,9 @@ namespace TaltarexControlUtility_API.Bridge
         int Bandwidth { get; }
 
         ICollection<ITCUSensorChannelBridge> Channels { get; }
+
+        int PowerOnCount { get; }
+
+        int PowerOnTimeSeconds { get; }
     }
 }

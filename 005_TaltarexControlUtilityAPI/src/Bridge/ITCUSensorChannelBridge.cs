@@ -5,6 +5,14 @@ namespace TaltarexControlUtility_API.Bridge
     /// </summary>
     public interface ITCUSensorChannelBridge
     {
-        bool IsActive { get; }
+        /// <summary>
+        /// Whether the channel is shown; the user sets it in the configuration view.
+        /// </summary>
+        bool IsActive { get; set; }
+
+        /// <summary>
+        /// The channel name the user gave.
+        /// </summary>
+        string Name { get; set; }
     }
 }

@@ -1,7 +1,4 @@
-using SolmeLix.Configurations.Modes;
-using DelsysWPFToolkit;
 using DelsysWPFToolkit.BaseClasses;
-using DelsysWPFToolkit.Utility.Converters;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -168,7 +165,7 @@ namespace TaltarexControlUtility_API.Service
         /// </summary>
         public void ConfigureToSavedMode()
         {
-            if (_applicationState.State == ApplicationState.APP_STATE_IDLE)
+            if (_applicationState.State == ApplicationState.IDLE)
             {
                 SetSelectedMode(_configurationModel.SavedMode, true);
             }

@@ -83,10 +83,11 @@ namespace TaltarexControlUtility_API.Utility
         /// </summary>
         private Interfaces.IParsedSampleModeModel ParseMaizeMode(string mode)
         {
-            IDictionary<string, string> parsedModes = new Dictionary<string, string>();
+            Dictionary<string, string> parsedModes = new Dictionary<string, string>();
             HashSet<string> configTypes = new HashSet<string> { ModeConfiguration.Emg.OUTPUT_MODE };
 
             string current = ModeConfiguration.Emg.OUTPUT_MODE;
+            string modeString = mode;
 
             // An empty mode string throws here on the index. A single trailing delimiter is
             // dropped; empty pieces from doubled delimiters are skipped below.
@@ -255,7 +256,7 @@ namespace TaltarexControlUtility_API.Utility
                 AddDefaultPair(parsedModes, ModeConfiguration.Emg.RLD_MON, ModeConfiguration.Emg.OFF, true);
             }
 
-            return new ParsedSampleModeModel(mode, parsedModes, source);
+            return new ParsedSampleModeModel(modeString, parsedModes, source);
         }
     }
 }

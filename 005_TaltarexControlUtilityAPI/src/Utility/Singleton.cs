@@ -59,6 +59,8 @@ namespace TaltarexControlUtility_API.Utility
 
         public static TaltarexControlUtilitySDKBridge SDKBridge { get; internal set; }
 
+        internal static ITCUBridge TCUBridge { get; private set; }
+
         /// <summary>
         /// Uses the packaged default theme when no skin is supplied.
         /// </summary>
@@ -77,6 +79,7 @@ namespace TaltarexControlUtility_API.Utility
             // an earlier registration.
             Application.Current.Resources.MergedDictionaries.Add(skinResourceDictionary);
             ApplicationState = new ApplicationStateModel();
+            TCUBridge = solmeLixBridge;
             // The service is replaced on each call, while the view model keeps the service it was
             // first built with.
             _solmeLixService = new SolmeLixService(solmeLixBridge, numSlots);

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using static TaltarexControlUtility_API.Utility.Enums;
+using TaltarexControlUtility_API.Utility.Enums;
 
 namespace TaltarexControlUtility_API.View.Converters
 {
