@@ -1,7 +1,6 @@
 using Plotter.ViewModel;
 using Plotter.ViewModel.Annotations;
 using Plotter.ViewModel.Plots;
-using Plotter.ViewModel.Utility.GenericTypes;
 using System.Collections.ObjectModel;
 
 namespace Plotter.Model
@@ -27,6 +26,10 @@ namespace Plotter.Model
     public enum PlotMode
     {
         Collection,
-        Post
+        Post,
+        // Other names for the same two modes: Live and _3DPlot are live plots, _2DPlot the post plots.
+        Live = Collection,
+        _3DPlot = Collection,
+        _2DPlot = Post
     };
 }

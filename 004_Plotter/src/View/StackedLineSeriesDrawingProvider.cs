@@ -3,7 +3,6 @@ using SciChart.Charting.Visuals.RenderableSeries;
 using SciChart.Charting.Visuals.RenderableSeries.DrawingProviders;
 using SciChart.Data.Model;
 using SciChart.Drawing.Common;
-using SciChart.Drawing.Utility;
 using System.Linq;
 
 namespace Plotter.View

@@ -1,19 +1,12 @@
 using System.Windows;
 using System.Windows.Threading;
 using Plotter.ViewModel.Plots;
-using Plotter.ViewModel.GlobalControls;
-using Plotter.ViewModel.Utility.Commands;
 using Plotter.Model;
-using Plotter.ViewModel.Collection;
-using Plotter.ViewModel.Messaging;
-using Plotter.ViewModel.Plots.PropertiesDialog;
 using Plotter.ViewModel.Annotations;
 using Plotter.ViewModel.PlotControls;
 using Plotter.Events;
 using SciChart.Charting.Model.ChartSeries;
 using SciChart.Charting.Visuals.Axes;
-using Plotter.ViewModel.Utility.GenericTypes;
-using Plotter.ViewModel.Utility.Message;
 using Plotter.ViewModel.Utility;
 
 namespace Plotter.ViewModel

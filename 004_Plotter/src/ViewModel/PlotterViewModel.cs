@@ -76,6 +76,13 @@ namespace Plotter.ViewModel
         /// for state dependent rendering configurations of the visualization. 
         /// </summary>
         public PlotMode _plotmode;
+        /// <summary>
+        /// Normal is the live plot mode.
+        /// </summary>
+        public static class Mode
+        {
+            public const PlotMode Normal = PlotMode.Collection;
+        }
         public static int channelIndex = 0;
         
         /// <summary>
@@ -200,7 +207,7 @@ namespace Plotter.ViewModel
             {
                 return _metricsXEnd;
             }
-            // Mirror of MetricsXStart; passing false makes only the end index be recomputed.
+            // Mirror of MetricsXStart.
             set
             {
                 _metricsXEnd = value;
@@ -485,9 +492,8 @@ namespace Plotter.ViewModel
                         indicator.X1 = time;
                 }
             }
-            // update all of the timestamps in our event dictionary whose key is
-            // contained in the EventId.
-            foreach (var key in eventIndicators.Keys.ToList().Where(key => eventIndicator.EventId.Contains(key)))
+            // update the timestamp in our event dictionary whose key is the EventId.
+            foreach (var key in eventIndicators.Keys.ToList().Where(key => eventIndicator.EventId.Equals(key)))
             {
                 eventIndicators[key] = time;
             }
@@ -575,9 +581,8 @@ namespace Plotter.ViewModel
             return results;
         }
         /// <summary>
-        /// Each channel overwrites the shared start or end index, so the range for a channel is
-        /// built from that channel's X values on the side that moved and from whichever series last
-        /// set the other side.
+        /// Both cursor indexes are found in each channel's own X values, so every channel's range
+        /// runs from X1 to X2 whichever cursor moved.
         /// </summary>
         private List<SidePanelMetricsDataBinding> UpdateMetricsXWorkerHelper(List<XyDataSeries<double, double>> lds, bool isX1)
         {
@@ -585,16 +590,8 @@ namespace Plotter.ViewModel
             foreach (var ds in lds)
             {
                 var xVals = ds.XValues;
-                if (isX1)
-                {
-                    // Only the index of the cursor that moved is recomputed; the other index keeps
-                    // the value from its last update.
-                    _metricsXStartIndex = FindClosestXValue(xVals, MetricsXStart);
-                }
-                else
-                {
-                    _metricsXEndIndex = FindClosestXValue(xVals, MetricsXEnd);
-                }
+                _metricsXStartIndex = FindClosestXValue(xVals, MetricsXStart);
+                _metricsXEndIndex = FindClosestXValue(xVals, MetricsXEnd);
                 
 
                 try
@@ -1051,11 +1048,14 @@ namespace Plotter.ViewModel
                 customPlotsPost[0].PlotViewModel.Plots[0].View.plotSurface.ZoomHistoryManager = new SciChart.Charting.HistoryManagers.ZoomHistoryManager();
             }
 
-            // Also runs when customPlotsPost is the same list as customPlots, so the shared plots
-            // are cleared and unhooked from the live handler.
+            // When customPlotsPost is the same list as customPlots, the shared plots are only
+            // unhooked from the live handler, so they keep their views and data.
             foreach (var plotVM in customPlots)
             {
-                ClearPlotViewModelReferences(plotVM, OnCustomStackedPlotPropertyChanged);
+                if (customPlotsPost == customPlots)
+                    plotVM.PlotViewModel.PropertyChanged -= OnCustomStackedPlotPropertyChanged;
+                else
+                    ClearPlotViewModelReferences(plotVM, OnCustomStackedPlotPropertyChanged);
             }
             customPlots = null;
             // A fresh dictionary is needed because AddEventAnnotationToPlots treats known ids as

@@ -3,7 +3,6 @@ using Plotter.ViewModel.Utility;
 using SciChart.Charting;
 using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.Axes;
-using SciChart.Core.Extensions;
 using SciChart.Data.Model;
 using SciChart.Charting.ViewportManagers;
 using System;

@@ -1,4 +1,3 @@
-using Evrelix.Streaming.Configuration;
 using Plotter.ViewModel;
 using Plotter.ViewModel.Plots;
 using SciChart.Charting;

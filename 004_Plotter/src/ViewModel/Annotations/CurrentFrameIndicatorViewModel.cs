@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Media;
 using Plotter.ViewModel.Utility;
-using Plotter.ViewModel.Utility.Helper;
-using Plotter.ViewModel.Utility.Message;
 using Plotter.ViewModel.Plots;
 using SciChart.Charting.Model.ChartSeries;
-using Plotter.ViewModel.Collection;
 
 namespace Plotter.ViewModel.Annotations
 {

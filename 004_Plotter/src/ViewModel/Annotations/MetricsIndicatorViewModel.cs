@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Media;
 using Plotter.ViewModel.Plots;
 using SciChart.Charting.Model.ChartSeries;
-using Plotter.ViewModel.Collection;
 
 namespace Plotter.ViewModel.Annotations
 {

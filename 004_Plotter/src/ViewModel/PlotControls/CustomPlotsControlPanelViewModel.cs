@@ -251,10 +251,10 @@ namespace Plotter.ViewModel.PlotControls
                 {
                     foreach (NumericAxis yAxis in plotMetricVM.PlotViewModel.YAxes)
                     {
-                        if (IsYAxisScaleLock && !ct.Equals("ANALOG"))
+                        if (IsYAxisScaleLock)
                         {
                             //Bind the y axis range to the binding for the specific channel type
-                            if (_plotterViewModel.channelTypeBindings[ct].Source != (object)yAxis && yAxis.Name.Contains(ct))
+                            if (!ct.Equals("ANALOG") && _plotterViewModel.channelTypeBindings[ct].Source != (object)yAxis && yAxis.Name.Contains(ct))
                             {
                                 BindingOperations.SetBinding(yAxis, AxisCore.VisibleRangeProperty, _plotterViewModel.channelTypeBindings[ct]);
                             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Plotter.ViewModel.Plots;
 using Plotter.ViewModel.Annotations;
-using Plotter.ViewModel.Utility.Commands;
 using Plotter.ViewModel.Utility;
 using Plotter.ViewModel;
 namespace Plotter.ViewModel.PlotControls

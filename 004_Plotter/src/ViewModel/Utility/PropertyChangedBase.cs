@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace EldaDex.Utility
+namespace Plotter.ViewModel.Utility
 {
     public abstract class PropertyChangedBase : INotifyPropertyChanged
     {
