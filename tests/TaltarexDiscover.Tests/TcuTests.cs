@@ -106,6 +106,7 @@ namespace TaltarexDiscover.Tests
             public ICollection<ITCUSensorChannelBridge> Channels => new List<ITCUSensorChannelBridge>();
             public int PowerOnCount => 0;
             public int PowerOnTimeSeconds => 0;
+            public bool IsSelected { get; set; }
         }
     }
 }

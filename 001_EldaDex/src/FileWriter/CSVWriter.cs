@@ -1,6 +1,5 @@
 using SolmeLix.Bridge;
 using SolmeLix.Components.TaltarexRf;
-using SolmeLix.DelsysDevices.Taltarex;
 using SolmeLix.Events;
 using SolmeLix.Pipelines;
 using EldaDex.FileWriter.Abstract;
@@ -29,6 +28,7 @@ namespace EldaDex.FileWriter
         private bool _shouldInitDataStore;
         private string _filePath, _fileinfo;
         private double collection_time_s;
+        private double _liveSampleRate;
 
         public CSVWriter(DelsysParameters delsysParameters) : base(".csv", delsysParameters)
         {
@@ -73,6 +73,9 @@ namespace EldaDex.FileWriter
             foreach(var chan in sensor.TaltarexChannels)
             { names.Add(chan.Name);
             }
+            // As in CleanData, the first sensor's first channel gives the rate for the collection
+            // length.
+            if (_fileHeaders.Count == 0) _liveSampleRate = sensor.TaltarexChannels[0].SampleRate;
             _fileHeaders.Add(sensor.FriendlyName + " (" + sensor.Properties.Sid.ToString() + ")", new SensorMeta(names, sensor.Configuration.SampleMode.ToString()));
         }
 
@@ -207,8 +210,9 @@ namespace EldaDex.FileWriter
         {
             if (_shouldInitDataStore)
             {
-                // The path is chosen at the first batch, not at write time.
+                // The path and date are taken at the first batch, not at write time.
                 _filePath = GetNextFilePath();
+                _fileinfo = DateTime.Now.ToString();
                 _data = new List<double>[data.Count];
                 for (int i = 0; i < data.Count; i++)
                 {
@@ -292,8 +296,6 @@ namespace EldaDex.FileWriter
                             {
                                 sw.WriteLine("Application:" + separator + appInfo);
                                 sw.WriteLine("Date/Time:" + separator + _fileinfo);
-                                // In live sessions the length and date keep whatever a previous
-                                // conversion set, or their defaults.
                                 sw.WriteLine("Collection Length (seconds):" + separator + Math.Round(collection_time_s, 4));
                                 sw.WriteLine(line1);
                                 sw.WriteLine(line2);
@@ -342,6 +344,7 @@ namespace EldaDex.FileWriter
         {
             if (IsInitialized)
             { 
+                if (_data != null) collection_time_s = _data[0].Count / _liveSampleRate;
                 WriteDataToFile();
                 ClearMetaData();
                 _shouldInitDataStore = true;

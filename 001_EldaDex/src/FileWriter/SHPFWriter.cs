@@ -73,10 +73,9 @@ namespace EldaDex.FileWriter {
             // file that was never set up.
             _shpfFileHistory.Add(filePath);
            
-            // Components are filtered to the allocated ones, but channels are built from the full
-            // list. Both lists must come from the same sensor set for the two to line up.
+            // Components and channels are both built from the allocated sensors, so the two line up.
             var init = shpfWriter.initialize(GetComponentParams(GetAllocatedComponents(rfComponents)),
-                GetChannelParams(rfComponents));
+                GetChannelParams(GetAllocatedComponents(rfComponents)));
            
             // This is only reached on success. Calling it a second time without Finish throws,
             // because the state setter rejects a repeated transition.
@@ -134,6 +133,7 @@ namespace EldaDex.FileWriter {
         /// </summary>
         internal bool WriteParameterFile() {            
             string trialDirectory = GetTrialDirectoryPath(_delsysParameters);            
+            Directory.CreateDirectory(trialDirectory);
             var parameterFileNameFormat = "Report{0}.param";
             var info = _delsysParameters.ProjectInfo;
             var paramFilePath = Path.Combine(trialDirectory,

@@ -1,7 +1,6 @@
 using SolmeLix.Channels.Simulated;
 using SolmeLix.Components.Simulated;
 using SolmeLix.Components.TaltarexRf;
-using SolmeLix.DelsysDevices;
 using SolmeLix.Events;
 using SolmeLix.Pipelines;
 using SolmeLix.Transforms;
@@ -19,7 +18,6 @@ using EldaDex.Utility;
 using Plotter.Events;
 using Plotter.Model;
 using System.IO;
-using EldaDex.Plotter.Extensions;
 using EldaDex.Plotter.Utility;
 using EldaDex.Plotter.ViewModel;
 using EldaDex.Plotter.ViewModel.Abstract;
@@ -208,6 +206,8 @@ namespace EldaDex.Plotter
             // Clearing first leaves the plotter unconfigured, so the IsConfigured = true below
             // does not throw when reconfiguring.
             CleanUp(plotGrid);
+            // Every configuration starts live; only EnterPostMode switches to post mode.
+            SetPlotMode(2);
             
             foreach (var component in components) {
                 AddComponent(component);

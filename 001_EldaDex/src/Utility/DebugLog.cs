@@ -19,7 +19,7 @@ namespace EldaDex.Utility
 
         private static void WriteToConsole(string format, params object[] args)
         {
-            Trace.WriteLine(string.Format(format, args));
+            Trace.WriteLine(args.Length == 0 ? format : string.Format(format, args));
         }
     }
 }

@@ -30,6 +30,11 @@ namespace TaltarexControlUtility_API.Bridge
 
         ICollection<ITCUSensorChannelBridge> Channels { get; }
 
+        /// <summary>
+        /// Whether the user chose the sensor for the next stream.
+        /// </summary>
+        bool IsSelected { get; set; }
+
         int PowerOnCount { get; }
 
         int PowerOnTimeSeconds { get; }

@@ -46,7 +46,7 @@ namespace TaltarexControlUtility_API.Model
         public IConfigurationModel Configuration { get; }
 
         /// <summary>
-        /// Joining or leaving the selection updates the shared selected-sensors list.
+        /// Joining or leaving the selection updates the shared selected-sensors list and the sensor's bridge.
         /// </summary>
         public bool IsSelected
         {
@@ -55,6 +55,7 @@ namespace TaltarexControlUtility_API.Model
             {
                 if (SetProperty(ref _isSelected, value))
                 {
+                    _sensorData.IsSelected = value;
                     if (_isSelected)
                     {
                         Singleton.ApplicationState.SelectedSensors.Add(this);
@@ -76,6 +77,7 @@ namespace TaltarexControlUtility_API.Model
             set
             {
                 _sensorData = value;
+                _sensorData.IsSelected = _isSelected;
                 Configuration.SensorData = value;
             }
         }

@@ -1,4 +1,5 @@
 // Stand-in for the device SDK: the scripting entry point.
+using System;
 using SolmeLix.Pipelines;
 
 namespace Aero
@@ -17,11 +18,13 @@ namespace Aero
         }
 
         /// <summary>
-        /// Appends a replay pipeline for the file; its Scan() reads the file's sensors.
+        /// Would append a replay pipeline for the file once the base was validated (tests create
+        /// one directly with new Pipeline(shpfPath)); no key validates here, so loading throws.
         /// </summary>
         public void LoadSensorFromShpf(string shpfPath)
         {
-            PipelineController.Instance.PipelineIds.Add(new Pipeline(shpfPath));
+            // ValidateBase never succeeds here, so no replay pipeline is added.
+            throw new InvalidOperationException("The base was not validated: no valid key or licence.");
         }
     }
 }

@@ -15,7 +15,7 @@ namespace SolmeLix.Bridge
     ///
     /// Next step: after doing all that, go to Plotter Reference and Master Bridge Reference
     /// </summary>
-    public sealed class EvrelixParameters
+    public sealed class DelsysParameters
     {
         #region Variables
 
@@ -23,22 +23,22 @@ namespace SolmeLix.Bridge
         /// Lazy's default mode makes creation thread-safe, so Instance always returns the same
         /// object, built on its first access.
         /// </summary>
-        private static readonly Lazy<EvrelixParameters> _instance = new Lazy<EvrelixParameters>(() => new EvrelixParameters());
+        private static readonly Lazy<DelsysParameters> _instance = new Lazy<DelsysParameters>(() => new DelsysParameters());
 
         #endregion Variables
 
         #region Properties
 
         /// <summary>
-        /// Get instance of EvrelixParameters singleton
+        /// Get instance of DelsysParameters singleton
         /// 
-        /// <para>Use `using static SolmeLix.Bridge.EvrelixParameters;` to simplify accessing.</para>
+        /// <para>Use `using static SolmeLix.Bridge.DelsysParameters;` to simplify accessing.</para>
         /// 
         /// <para>
-        ///     (i.e. use Instance.Key instead of EvrelixParameters.Instance.Key)
+        ///     (i.e. use Instance.Key instead of DelsysParameters.Instance.Key)
         /// </para>
         /// </summary>
-        public static EvrelixParameters Instance => _instance.Value;
+        public static DelsysParameters Instance => _instance.Value;
 
         /// <summary>
         /// Evrelix license key.

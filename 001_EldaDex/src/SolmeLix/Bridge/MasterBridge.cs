@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Plotter;
 using System.Windows;
 
 using EldaDex.TCU;
@@ -74,12 +73,12 @@ namespace SolmeLix.Bridge
         public RfPipelineController RfPipelineController { get; private set; }
 
         /// <summary>
-        /// Deprecated. Use <see cref="RfPipelineController"/> <see cref="RfPipelineController.EvrelixPipeline"/> instead.
+        /// Deprecated. Use <see cref="RfPipelineController"/> <see cref="RfPipelineController.DelsysPipeline"/> instead.
         /// </summary>
         [Obsolete("This property is deprecated, use MasterBridge.RfPipelineController instead to access this property.")]
         public Pipeline EvrelixPipeline
         {
-            get => RfPipelineController.EvrelixPipeline;
+            get => RfPipelineController.DelsysPipeline;
         }
 
         /// <summary>
@@ -179,7 +178,7 @@ namespace SolmeLix.Bridge
         private MasterBridge()
         {
             Plotter = new PlotterBridge(PlotterDataSource.SolmeLix);
-            CsvWriter = new CSVWriter(EvrelixParameters.Instance);
+            CsvWriter = new CSVWriter(DelsysParameters.Instance);
         }
         #endregion Constructor
 
@@ -193,7 +192,7 @@ namespace SolmeLix.Bridge
         {
             return InitializeBridge(() =>
             {
-                int supportedSlots = RfPipelineController.EvrelixPipeline.TaltarexRfManager.SupportedNumberOfSlots();
+                int supportedSlots = RfPipelineController.DelsysPipeline.TaltarexRfManager.SupportedNumberOfSlots();
                 Singleton.RegisterDependencies(RfPipelineController.TCU, supportedSlots, PerformInitialTCUScan);
             });
         }
@@ -207,7 +206,7 @@ namespace SolmeLix.Bridge
         {
             return InitializeBridge(() =>
             {
-                int supportedSlots = RfPipelineController.EvrelixPipeline.TaltarexRfManager.SupportedNumberOfSlots();
+                int supportedSlots = RfPipelineController.DelsysPipeline.TaltarexRfManager.SupportedNumberOfSlots();
                 Singleton.RegisterDependencies(RfPipelineController.TCU, tcuSkin, supportedSlots, PerformInitialTCUScan);
             });
         }
@@ -226,7 +225,7 @@ namespace SolmeLix.Bridge
             {
                 // Takes the first pipeline in the list, which is the one just added only when no
                 // pipeline existed before this call.
-                RfPipelineController = new RfPipelineController(PipelineController.Instance.PipelineIds[0], EvrelixParameters.Instance, CsvWriter, Plotter);
+                RfPipelineController = new RfPipelineController(PipelineController.Instance.PipelineIds[0], DelsysParameters.Instance, CsvWriter, Plotter);
                 APIInitalized = true;
 
                 // The handlers read the obsolete events at raise time, so subscribers added later
@@ -254,12 +253,12 @@ namespace SolmeLix.Bridge
         /// </summary>
         public bool LoadDataSource(SourceType type)
         {
-            DeviceSourcePortable deviceSource = new DeviceSourcePortable(EvrelixParameters.Instance.Key, EvrelixParameters.Instance.License);
+            DeviceSourcePortable deviceSource = new DeviceSourcePortable(DelsysParameters.Instance.Key, DelsysParameters.Instance.License);
             deviceSource.SetDebugOutputStream(DebugLog.Write);
 
             IEvrelixDevice source = deviceSource.GetDataSource(type); 
-            source.Key = EvrelixParameters.Instance.Key;
-            source.License = EvrelixParameters.Instance.License;
+            source.Key = DelsysParameters.Instance.Key;
+            source.License = DelsysParameters.Instance.License;
 
             try
             {
@@ -480,7 +479,7 @@ namespace SolmeLix.Bridge
         }
 
         /// <summary>
-        /// Static but goes through Instance, so it needs EvrelixParameters set and creates the
+        /// Static but goes through Instance, so it needs DelsysParameters set and creates the
         /// singleton if needed. The returned pipeline has already been removed from
         /// PipelineController.
         /// </summary>

@@ -44,7 +44,7 @@ namespace SolmeLix.Bridge
 
             // Assigning through the property writes the chosen location back to
             // WorkingDirectory.txt, so the file exists after the first run.
-            CustomEvrelixFileSystemLocation = customEvrelixFileSystemLocation ??
+            CustomDelsysFileSystemLocation = customEvrelixFileSystemLocation ??
                                              Path.Combine(
                                                  Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
                                                  "Evrelix");
@@ -56,16 +56,16 @@ namespace SolmeLix.Bridge
 
         private void InitializeFromFileSystem()
         {
-            var projects = EvrelixFileSystemManager.GetProjects(this);
+            var projects = DelsysFileSystemManager.GetProjects(this);
             if (projects.Count > 0)
                 ProjectName = projects[0];
 
-            var subjects = EvrelixFileSystemManager.GetSubjects(this, ProjectName);
+            var subjects = DelsysFileSystemManager.GetSubjects(this, ProjectName);
             if (subjects.Count > 0)
                 SubjectName = subjects[0];
 
-            var dayName = EvrelixFileSystemManager.GetDateString(DateTime.Now);
-            var trials = EvrelixFileSystemManager.GetTrials(this, ProjectName, SubjectName, dayName);
+            var dayName = DelsysFileSystemManager.GetDateString(DateTime.Now);
+            var trials = DelsysFileSystemManager.GetTrials(this, ProjectName, SubjectName, dayName);
             if (trials.Count > 0)
             {
                 // Trial folders are named "<trial name>_<number>", so the name is everything
@@ -83,7 +83,7 @@ namespace SolmeLix.Bridge
                 "Evrelix, Inc",
                 ApplicationName);
 
-        public EvrelixFileSystemManager EvrelixFileSystemManager { get; } = new EvrelixFileSystemManager();
+        public DelsysFileSystemManager DelsysFileSystemManager { get; } = new DelsysFileSystemManager();
         
         private readonly string _evrelixFileSystemLocationInfoFilePath;
         private string _customEvrelixFileSystemLocation;
@@ -113,7 +113,7 @@ namespace SolmeLix.Bridge
                 _projectName = value;
                 // Setting a project also registers it with the file system manager before the
                 // trial number is recomputed.
-                EvrelixFileSystemManager.AddProject(this, ProjectName);
+                DelsysFileSystemManager.AddProject(this, ProjectName);
                 UpdateTrialNumberToNextInFileSystem();
             }
         }
@@ -125,7 +125,7 @@ namespace SolmeLix.Bridge
             {
                 if (_subjectName == value) return;
                 _subjectName = value;
-                EvrelixFileSystemManager.AddSubject(this, ProjectName, SubjectName);
+                DelsysFileSystemManager.AddSubject(this, ProjectName, SubjectName);
                 UpdateTrialNumberToNextInFileSystem();
             }
         }
@@ -141,7 +141,7 @@ namespace SolmeLix.Bridge
             }
         }
 
-        public string CustomEvrelixFileSystemLocation
+        public string CustomDelsysFileSystemLocation
         {
             get => _customEvrelixFileSystemLocation;
             set
@@ -150,7 +150,7 @@ namespace SolmeLix.Bridge
                 if (_customEvrelixFileSystemLocation == value) return;
                 _customEvrelixFileSystemLocation = value;
                 using StreamWriter writer = new StreamWriter(_evrelixFileSystemLocationInfoFilePath, false);
-                writer.WriteLine(CustomEvrelixFileSystemLocation);
+                writer.WriteLine(CustomDelsysFileSystemLocation);
             }
         }
 
@@ -159,7 +159,7 @@ namespace SolmeLix.Bridge
             // When auto-increment is off, a manually entered trial number is left as it is.
             if (DoAutoIncrementTrialNumber)
             {
-                TrialNumber = GetNextTrialNumber(EvrelixFileSystemManager.GetDateString(DateTime.Now));
+                TrialNumber = GetNextTrialNumber(DelsysFileSystemManager.GetDateString(DateTime.Now));
             }
         }
 
@@ -169,7 +169,7 @@ namespace SolmeLix.Bridge
         /// </summary>
         private int GetNextTrialNumber(string dayName)
         {
-            var trials = EvrelixFileSystemManager.GetTrials(this, ProjectName, SubjectName, dayName);
+            var trials = DelsysFileSystemManager.GetTrials(this, ProjectName, SubjectName, dayName);
             var lastTrialNumber = 0;
             foreach (var trial in trials)
             {

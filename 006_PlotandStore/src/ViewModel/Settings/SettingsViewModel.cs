@@ -1,6 +1,5 @@
 using DelsysWPFToolkit.BaseClasses;
 using DelsysWPFToolkit.Commands;
-using Plot_and_Store.ViewModel.Overlay.Exceptions;
 using Plot_and_Store.ViewModel.Overlay.OverlayContent;
 using Plot_and_Store.ViewModel.Settings.Licences;
 using Plot_and_Store.ViewModel.Settings.UserLicense;

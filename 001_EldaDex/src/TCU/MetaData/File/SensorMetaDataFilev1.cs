@@ -63,17 +63,18 @@ namespace EldaDex.TCU.MetaData.File
         }
 
         /// <summary>
-        /// Reads a single byte and takes it as the serializer version; an empty stream yields null.
+        /// Reads the two header bytes Write puts and takes the second as the serializer version; an
+        /// empty stream yields null.
         /// </summary>
         protected virtual HeaderInfo? ReadHeaders(FileStream reader)
         {
             if (reader.Position < reader.Length)
             {
-                var buffer = new byte[1];
+                var buffer = new byte[2];
                 reader.Read(buffer);
                 return new HeaderInfo()
                 {
-                    SerializerVersion = buffer[0]
+                    SerializerVersion = buffer[1]
                 };
             }
             else

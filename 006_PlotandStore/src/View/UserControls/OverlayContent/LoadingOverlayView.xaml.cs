@@ -1,5 +1,5 @@
 using Plot_and_Store.ViewModel;
-using Plot_and_Store.ViewModel.OverlayContent;
+using Plot_and_Store.ViewModel.Overlay.OverlayContent;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,4 @@
-using Plot_and_Store.ViewModel.OverlayContent;
+using Plot_and_Store.ViewModel.Overlay.OverlayContent;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,4 @@
-using Plot_and_Store.ViewModel.Plot.Abstract;
+using Plot_and_Store.ViewModel.Plots.Abstract;
 using System.Windows;
 using System.Windows.Controls;
 

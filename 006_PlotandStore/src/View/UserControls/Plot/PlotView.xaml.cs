@@ -1,6 +1,6 @@
 using Plot_and_Store.ViewModel;
-using Plot_and_Store.ViewModel.MainView.Tab;
-using Plot_and_Store.ViewModel.Plot;
+using Plot_and_Store.ViewModel.MainViewTab;
+using Plot_and_Store.ViewModel.Plots;
 using System.Windows;
 using System.Windows.Controls;
 

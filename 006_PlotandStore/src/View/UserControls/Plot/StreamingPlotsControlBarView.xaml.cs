@@ -1,5 +1,5 @@
-using Plot_and_Store.ViewModel.Plot.Abstract;
-using Plot_and_Store.ViewModel.Plot.StreamingPlot;
+using Plot_and_Store.ViewModel.Plots.Abstract;
+using Plot_and_Store.ViewModel.Plots;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,12 +1,3 @@
-using Plot_and_Store.View.Overlay.Processing;
-using Plot_and_Store.View.Overlay.SensorDiff;
-using Plot_and_Store.View.Overlay.SensorPeak;
-using Plot_and_Store.ViewModel.Overlay.Communication;
-using Plot_and_Store.ViewModel.Overlay.ContextProperties;
-using Plot_and_Store.ViewModel.Overlay.Processing;
-using Plot_and_Store.ViewModel.Overlay.Sensor;
-using Plot_and_Store.ViewModel.Overlay.SensorDiff;
-using Plot_and_Store.ViewModel.Overlay.SensorPeak;
 using System;
 using System.Windows.Media;
 

@@ -1,0 +1,81 @@
+using System.IO;
+using SolmeLix.Bridge;
+using Plot_and_Store.Model;
+using Plot_and_Store.Service;
+using Plot_and_Store.Utility;
+using Plot_and_Store.ViewModel;
+using Plot_and_Store.ViewModel.FileSystem;
+using Plot_and_Store.ViewModel.FileSystem.FileSystemInterface;
+using Plot_and_Store.ViewModel.FileSystem.Validation;
+using Plot_and_Store.ViewModel.Licensing;
+using Plot_and_Store.ViewModel.Overlay;
+using Xunit;
+
+namespace TaltarexDiscover.Tests
+{
+    public class AppTests
+    {
+        [Fact]
+        public void LicenceGateRefusesCheckLoginAndTrial()
+        {
+            Assert.False(new DelsysLicenseManager().CheckLicense());
+
+            var login = new UserLoginControlViewModel { Email = "user@example.com", Password = "secret" };
+            login.LoginCommand.Execute(null);
+            Assert.StartsWith("Login refused", login.ErrorText);
+
+            var trial = new StartTrialControlViewModel { Email = "user@example.com" };
+            trial.StartTrialCommand.Execute(null);
+            Assert.StartsWith("Trial refused", trial.ErrorText);
+        }
+
+        /// <summary>
+        /// Folder names are read back by splitting on '\' (the program targets Windows), so only
+        /// counts are compared here; delete goes to the Windows recycle bin and is not run here.
+        /// </summary>
+        [Fact]
+        public void ProjectAndSubjectRepositoriesListAddAndRenameFolders()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var parameters = DelsysParameters.Instance;
+            parameters.Initialize("key", "licence", "AppTests");
+            parameters.ProjectInfo.CustomDelsysFileSystemLocation = root;
+            var validator = new FileSystemItemValidator();
+            var projects = new FileSystemItemRepository(new ProjectFileSystemInterface(parameters), validator, "Project");
+            var subjects = new FileSystemItemRepository(new SubjectFileSystemInterface(parameters, () => "Walk"), validator, "Subject");
+
+            Assert.Single(projects.GetItems());
+            Assert.False(projects.Add("Walk/Run", out string error));
+            Assert.StartsWith("Project: ", error);
+            Assert.True(projects.Add("Walk", out _));
+            Assert.Equal(2, projects.GetItems().Count);
+            Assert.True(subjects.Add("Ann", out _));
+            Assert.True(subjects.Rename("Ann", "Bea", out _));
+            Assert.True(Directory.Exists(Path.Combine(root, "AppTests", "Walk", "Bea")));
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void NumericStringComparerOrdersTrialsByNumberAndDaysNewestFirst()
+        {
+            var comparer = new NumericStringComparer();
+            Assert.True(comparer.Compare("Trial_2", "Trial_10", false) < 0);
+            Assert.True(comparer.Compare("2024-03-02", "2024-10-01", true) > 0);
+        }
+
+        [Fact]
+        public void StreamingServicePreviewsOnlyWhenNothingStreamsAndStopsARecording()
+        {
+            var state = new ApplicationStateViewModel();
+            var service = new SolmeLixService(state, null, null, null, new OverlayViewModel(), new StreamingInfoModel());
+            Assert.True(service.SignalPreviewCommand.CanExecute(null));
+
+            state.State = ApplicationState.TriggerArmed;
+            Assert.False(service.SignalPreviewCommand.CanExecute(null));
+            Assert.True(service.StartStopCommand.CanExecute(null));
+
+            state.State = ApplicationState.Shpf;
+            Assert.False(service.StartStopCommand.CanExecute(null));
+        }
+    }
+}
