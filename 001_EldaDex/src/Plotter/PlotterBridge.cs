@@ -692,10 +692,8 @@ namespace EldaDex.Plotter
                     else if (p.channelIDs.Count == 5)
                     {
                         // A five-channel group uses four fixed colours plus the next EMG colour.
-                        // That also advances chartIndex a second time, so the next group's chart
-                        // slot skips one.
                         ApplyColorstoChannels(componentIndex.ToString(), p.channelIDs.ToArray(),
-                            new string[] {"#ff0000", "#00ff00", "#0000ff", "#ffffff", emgColors[chartIndex++]});
+                            new string[] {"#ff0000", "#00ff00", "#0000ff", "#ffffff", emgColors[chartIndex]});
                     }
                     // Production Case
                     else if (p.channelIDs.Count <= emgColors.Length)

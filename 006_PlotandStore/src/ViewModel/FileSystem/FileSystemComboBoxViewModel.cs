@@ -81,6 +81,8 @@ namespace Plot_and_Store.ViewModel.FileSystem
 
         /// <summary>
         /// Lists the items again, keeping the selection when it still exists, else the first item.
+        /// SelectedItem is raised even when its name stays, since the items below it may have
+        /// changed (another project's subject of the same name, a new trial).
         /// </summary>
         public void Reload()
         {
@@ -90,7 +92,8 @@ namespace Plot_and_Store.ViewModel.FileSystem
             {
                 Items.Add(item);
             }
-            SelectedItem = Items.Contains(previousItem) ? previousItem : Items.FirstOrDefault();
+            _selectedItem = Items.Contains(previousItem) ? previousItem : Items.FirstOrDefault();
+            RaisePropertyChanged(nameof(SelectedItem));
         }
 
         private void OnAddItem(object commandParameter)
