@@ -37,6 +37,8 @@ namespace TaltarexDiscover.Tests
         public void ProjectAndSubjectRepositoriesListAddAndRenameFolders()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var configHome = System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
             var parameters = DelsysParameters.Instance;
             parameters.Initialize("key", "licence", "AppTests");
             parameters.ProjectInfo.CustomDelsysFileSystemLocation = root;
@@ -52,6 +54,7 @@ namespace TaltarexDiscover.Tests
             Assert.True(subjects.Add("Ann", out _));
             Assert.True(subjects.Rename("Ann", "Bea", out _));
             Assert.True(Directory.Exists(Path.Combine(root, "AppTests", "Walk", "Bea")));
+            System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
             Directory.Delete(root, true);
         }
 
