@@ -89,6 +89,24 @@ namespace TaltarexDiscover.Tests
             Assert.Equal(reader.BaseStream.Length, reader.BaseStream.Position);
         }
 
+        [Fact]
+        public void RefusesAMismatchedFrameAndZeroPadsTheLastBlock()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".shpf");
+            ShpfWriter writer = new ShpfWriter(path, 1);
+            List<ChannelParams> channels = new List<ChannelParams> { new ChannelParams(1, 0, 1, 0, 3, 100.0, "A", "EMG", "V") };
+            writer.initialize(new List<ComponentParams> { new ComponentParams(1, 14, 0, 1, 1, 0f, 0, 0, "S", "1-1") }, channels);
+
+            Assert.False(writer.AddData(new List<List<double>> { new List<double> { 1 }, new List<double> { 2 } }));
+            Assert.False(writer.AddData(new List<List<double>> { new List<double> { 1, 2 } }));
+            writer.CleanUp();
+
+            byte[] bytes = File.ReadAllBytes(path);
+            File.Delete(path);
+            Assert.Equal(1, BitConverter.ToInt32(bytes, 81));
+            Assert.Equal(new[] { 1.0, 2.0, 0.0 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToDouble(bytes, bytes.Length - 24 + 8 * i)));
+        }
+
         private static void SkipComponent(BinaryReader reader)
         {
             reader.ReadBytes(4 + 5 * 4 + 4 + 4 + 4);
