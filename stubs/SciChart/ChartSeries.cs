@@ -50,20 +50,6 @@ namespace SciChart.Charting.Model.ChartSeries
 
         public event EventHandler<AnnotationDragDeltaEventArgs> DragDelta;
         public event EventHandler<EventArgs> DragEnded;
-
-        /// <summary>
-        /// What a drag of the drawn line would do: moves X1 and raises DragDelta.
-        /// </summary>
-        public void RaiseDragDelta(double x1)
-        {
-            X1 = x1;
-            DragDelta?.Invoke(this, new AnnotationDragDeltaEventArgs());
-        }
-
-        public void RaiseDragEnded()
-        {
-            DragEnded?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public class CustomAnnotationViewModel : BaseAnnotationViewModel
@@ -79,11 +65,11 @@ namespace SciChart.Charting.Model.ChartSeries
 
 namespace SciChart.Charting.Visuals.Annotations
 {
-    public enum AnnotationCoordinateMode { Absolute, Relative, RelativeY }
+    public enum AnnotationCoordinateMode { Relative, RelativeY }
 
-    public enum HorizontalAnchorPoint { Left, Right }
+    public enum HorizontalAnchorPoint { Right }
 
-    public enum LabelPlacement { Auto, BottomRight }
+    public enum LabelPlacement { BottomRight }
 
     public class CustomAnnotation : ContentControl
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace SciChart.Data.Model
 {
-    public enum RangeClipMode { MinMax, Min, Max }
+    public enum RangeClipMode { MinMax }
 
     public interface IRange
     {
@@ -48,14 +48,8 @@ namespace SciChart.Data.Model
         /// </summary>
         public IRange ClipTo(IRange maximumRange, RangeClipMode clipMode)
         {
-            if (clipMode != RangeClipMode.Max)
-            {
-                Min = Math.Max(Min, maximumRange.Min);
-            }
-            if (clipMode != RangeClipMode.Min)
-            {
-                Max = Math.Min(Max, maximumRange.Max);
-            }
+            Min = Math.Max(Min, maximumRange.Min);
+            Max = Math.Min(Max, maximumRange.Max);
             return this;
         }
     }

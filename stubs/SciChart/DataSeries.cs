@@ -6,7 +6,7 @@ using SciChart.Data.Model;
 
 namespace SciChart.Charting.Model.DataSeries
 {
-    public enum RangeMode { None, ZoomToFit }
+    public enum RangeMode { ZoomToFit }
 
     public interface IDataSeries
     {

@@ -12,7 +12,7 @@ namespace SciChart.Charting.ChartModifiers
 
     public enum ActionType { Pan, Zoom }
 
-    public enum AxisDragModes { Scale, Pan }
+    public enum AxisDragModes { Pan }
 
     /// <summary>
     /// A Freezable, so bindings on a modifier set on the surface find the surface's DataContext.

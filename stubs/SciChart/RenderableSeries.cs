@@ -16,7 +16,7 @@ namespace SciChart.Drawing.Common
 
 namespace SciChart.Charting.Visuals.RenderableSeries
 {
-    public enum LineDrawMode { Gaps, ClosedGaps }
+    public enum LineDrawMode { ClosedGaps }
 
     public class BaseRenderableSeries : Control
     {

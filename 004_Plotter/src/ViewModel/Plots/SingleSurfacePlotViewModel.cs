@@ -160,7 +160,14 @@ namespace Plotter.ViewModel.Plots
             }
         }
 
-        public CustomViewportManager ViewportManager { get; set; }
+        public CustomViewportManager ViewportManager
+        {
+            get => _viewportManager;
+            set
+            {
+                SetProperty(ref _viewportManager, value);
+            }
+        }
 
         public IRange XAxisVisibleRange
         {
@@ -232,6 +239,8 @@ namespace Plotter.ViewModel.Plots
 
         private ItemsPanelTemplate _rightAxesPanelTemplate;
 
+        private CustomViewportManager _viewportManager;
+
         private IRange _xAxisVisibleRange;
         private Visibility _xAxisVisibility;
 
@@ -241,8 +250,8 @@ namespace Plotter.ViewModel.Plots
         private List<SidePanelMetricsDataBinding> _channelInfoPanel;
 
         /// <summary>
-        /// Public entry point; the private constructor runs first, so the defaults it sets (view,
-        /// commands, modifier flags) exist before these options are stored.
+        /// Public entry point; the private constructor runs first, so the defaults it sets (commands,
+        /// modifier flags) exist before these options are stored, and the view is created last.
         /// </summary>
         public SingleSurfacePlotViewModel(int plotIndex, XyDirection zoomPanXyDirection, bool isRubberZoomXAxisOnly, bool isZoomExtentsEnabled, bool isCursorModifierEnabled, BaseStackedPlotViewModel baseStackedPlotViewModel)
             : this(plotIndex)
@@ -252,12 +261,11 @@ namespace Plotter.ViewModel.Plots
             IsZoomExtentsEnabled = isZoomExtentsEnabled;
             IsCursorModifierEnabled = isCursorModifierEnabled;
             _baseStackedPlotViewModel = baseStackedPlotViewModel;
+            // The view takes this instance as its data context; anything it binds to on load must
+            // already be set above it.
+            View = new SingleSurfacePlot(this, PlotIndex);
         }
 
-        /// <summary>
-        /// The view is created here with this instance as its data context; anything the view binds
-        /// to on load must already be set above it.
-        /// </summary>
         private SingleSurfacePlotViewModel(int plotIndex)
         {
             PlotIndex = plotIndex;
@@ -273,7 +281,6 @@ namespace Plotter.ViewModel.Plots
             MouseWheelZoomXyDirection = XyDirection.XDirection;
             XAxisVisibility = Visibility.Collapsed;
             ZoomPanExecuteOn = ExecuteOn.MouseLeftButton;
-            View = new SingleSurfacePlot(this, PlotIndex);
 
             //initialize commands
             _expandPlotCommand = new DelegateCommand(OnExpandPlot, CanExpandPlot);
