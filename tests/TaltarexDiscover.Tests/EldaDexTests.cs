@@ -15,6 +15,8 @@ using SolmeLix.Bridge;
 using SolmeLix.Pipelines;
 using SolmeLix.Utils;
 using TaltarexControlUtility_API.Bridge.EventArguments;
+using TaltarexControlUtility_API.Model;
+using TaltarexControlUtility_API.Service;
 using TaltarexControlUtility_API.ViewModel;
 using TaltarexControlUtility_API.ViewModel.Pairing;
 using Xunit;
@@ -227,6 +229,17 @@ namespace TaltarexDiscover.Tests
             Assert.True(tcu.PowerSensorsOff());
             await tcu.ScanAsync();
             Assert.Equal(4, scans.Last().RemovedSensors.Count());
+        }
+
+        [Fact]
+        public async Task PowerOffInTheSensorListReachesEverySensor()
+        {
+            var tcu = NewController().TCU;
+            await tcu.ScanAsync();
+            var sensorList = new TaltarexControlUtilityViewModel(new SolmeLixService(tcu, 4), new ApplicationStateModel());
+            Assert.True(sensorList.PowerOffCommand.CanExecute(null));
+            sensorList.PowerOffCommand.Execute(null);
+            Assert.All(tcu.Sensors, sensor => Assert.False(((TCUSensorBridge)sensor).Component.IsPoweredOn));
         }
 
         private class Popup<T> : PopupViewManager<T>

@@ -8,6 +8,7 @@ using TaltarexControlUtility_API.Model;
 using TaltarexControlUtility_API.Service;
 using TaltarexControlUtility_API.Utility;
 using TaltarexControlUtility_API.Utility.Enums;
+using TaltarexControlUtility_API.ViewModel;
 using Xunit;
 
 namespace TaltarexDiscover.Tests
@@ -44,6 +45,18 @@ namespace TaltarexDiscover.Tests
 
             Assert.Equal(target, sensor.SelectedSampleMode);
             Assert.Equal(target, model.Configuration.SavedMode.ModeString);
+        }
+
+        [Fact]
+        public void OnlyAnIdleUtilityConfiguresASensor()
+        {
+            var sensor = new TaltarexRfSensorViewModel(new TaltarexRfSensorModel(new FakeSensor(14, EMG_ACC_16G, EMG_ACC_16G, EMG_ACC_8G)));
+            foreach (ApplicationState state in Enum.GetValues(typeof(ApplicationState)))
+            {
+                Singleton.ApplicationState.State = state;
+                Assert.Equal(state == ApplicationState.IDLE, sensor.ConfigureCommand.CanExecute(null));
+            }
+            Singleton.ApplicationState.State = ApplicationState.IDLE;
         }
 
         [Fact]

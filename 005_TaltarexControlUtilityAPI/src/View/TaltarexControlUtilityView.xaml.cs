@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using TaltarexControlUtility_API.ViewModel;
 
 namespace TaltarexControlUtility_API.View
@@ -39,10 +40,15 @@ namespace TaltarexControlUtility_API.View
 
         /// <summary>
         /// Reports the clicked sensor to the view model. It uses the same DataContext cast as the
-        /// hover handler.
+        /// hover handler. Clicks on the row's buttons or configuration-type box are not reported.
         /// </summary>
         private void ListViewItem_MouseDown(object sender, MouseButtonEventArgs e)
         {
+            for (DependencyObject element = e.OriginalSource as DependencyObject; element != null && element != sender; element = VisualTreeHelper.GetParent(element))
+            {
+                if (element is Button || element is ComboBox || element is ComboBoxItem)
+                    return;
+            }
             TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)((FrameworkElement)(sender as ListViewItem)).DataContext;
             _viewModel.OnSensorClicked(s);
         }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using DelsysWPFToolkit.BaseClasses;
 using DelsysWPFToolkit.Commands;
@@ -14,7 +15,7 @@ using TaltarexControlUtility_API.Utility.EventArguments;
 namespace TaltarexControlUtility_API.ViewModel
 {
     /// <summary>
-    /// The sensor list: scan and pair commands, the paired sensors and their selection.
+    /// The sensor list: scan, pair and power-off commands, the paired sensors and their selection.
     /// </summary>
     internal class TaltarexControlUtilityViewModel : PropertyChangedBase
     {
@@ -23,6 +24,7 @@ namespace TaltarexControlUtility_API.ViewModel
         private readonly ObservableCollection<TaltarexRfSensorViewModel> _taltarexRfSensors = new ObservableCollection<TaltarexRfSensorViewModel>();
         private readonly DelegateCommand _scanCommand;
         private readonly DelegateCommand _pairCommand;
+        private readonly DelegateCommand _powerOffCommand;
         private TaltarexRfSensorViewModel _mouseOverSensor;
         private int _sensorListColumns = 1;
 
@@ -37,6 +39,7 @@ namespace TaltarexControlUtility_API.ViewModel
 
             _scanCommand = new DelegateCommand(OnScan, (_) => State == ApplicationState.IDLE);
             _pairCommand = new DelegateCommand(OnPair, (_) => State == ApplicationState.IDLE || State == ApplicationState.PAIRING);
+            _powerOffCommand = new DelegateCommand(OnPowerOff, (_) => State == ApplicationState.IDLE);
 
             _solmeLixService.RecoveryScanInitiated += SensorListOverlay.OnRecoveryScanInitiated;
             _solmeLixService.SensorPaired += SensorListOverlay.OnSensorPaired;
@@ -55,6 +58,11 @@ namespace TaltarexControlUtility_API.ViewModel
         /// popup, so a command parameter is not used.
         /// </summary>
         public ICommand PairCommand => _pairCommand;
+
+        /// <summary>
+        /// Powers off every paired sensor; allowed when scanning is.
+        /// </summary>
+        public ICommand PowerOffCommand => _powerOffCommand;
 
         public SensorListOverlayViewModel SensorListOverlay { get; }
 
@@ -122,13 +130,30 @@ namespace TaltarexControlUtility_API.ViewModel
             }
         }
 
+        private void OnPowerOff(object obj)
+        {
+            _solmeLixService.PowerSensorsOff();
+        }
+
+        /// <summary>
+        /// The state also changes on worker threads (streaming starts and stops there), so the
+        /// bound buttons are told to requery their commands on the UI thread.
+        /// </summary>
         private void OnApplicationStatePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(IApplicationStateModel.State))
             {
-                RaisePropertyChanged(nameof(State));
-                _scanCommand.InvokeCanExecuteChanged();
-                _pairCommand.InvokeCanExecuteChanged();
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    RaisePropertyChanged(nameof(State));
+                    _scanCommand.InvokeCanExecuteChanged();
+                    _pairCommand.InvokeCanExecuteChanged();
+                    _powerOffCommand.InvokeCanExecuteChanged();
+                    foreach (TaltarexRfSensorViewModel sensor in _taltarexRfSensors)
+                    {
+                        sensor.OnApplicationStateChanged();
+                    }
+                });
             }
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using DelsysWPFToolkit.BaseClasses;
 using DelsysWPFToolkit.Commands;
@@ -18,19 +19,26 @@ namespace TaltarexControlUtility_API.ViewModel
     internal class TaltarexRfSensorViewModel : PropertyChangedBase
     {
         private readonly ITaltarexRfSensorModel _model;
+        private readonly DelegateCommand _configureCommand;
 
         public TaltarexRfSensorViewModel(ITaltarexRfSensorModel model)
         {
             _model = model;
             Configuration = new ConfigurationViewModel(model);
-            ConfigureCommand = new DelegateCommand(OnConfigure, CanConfigure);
+            _configureCommand = new DelegateCommand(OnConfigure, CanConfigure);
+            ShowInformationCommand = new DelegateCommand(OnShowInformation);
             model.Configuration.PropertyChanged += OnConfigurationPropertyChanged;
             model.PropertyChanged += OnModelPropertyChanged;
         }
 
         public ConfigurationViewModel Configuration { get; }
 
-        public ICommand ConfigureCommand { get; }
+        public ICommand ConfigureCommand => _configureCommand;
+
+        /// <summary>
+        /// Opens the sensor information window, owned by the window given as the parameter.
+        /// </summary>
+        public ICommand ShowInformationCommand { get; }
 
         public int Bandwidth => _model.Configuration.Bandwidth;
 
@@ -100,6 +108,19 @@ namespace TaltarexControlUtility_API.ViewModel
             Singleton.ApplicationState.State = ApplicationState.CONFIGURING;
             Configuration.OpenConfiguration();
             Singleton.TCUBridge.OpenConfiguration(Configuration);
+        }
+
+        /// <summary>
+        /// Called on the UI thread after each application state change, so Configure requeries.
+        /// </summary>
+        internal void OnApplicationStateChanged()
+        {
+            _configureCommand.InvokeCanExecuteChanged();
+        }
+
+        private void OnShowInformation(object obj)
+        {
+            new SensorInformationWindowViewModel(_model).Show(obj as Window);
         }
 
         private void OnConfigurationPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -96,9 +96,9 @@ namespace SolmeLix.Components
             {
                 29, new[]
                 {
-                    new SampleModeInfo("16ch|1000Hz|17bit|LEC|RLDMID|DC-500|NO SINC|G=1|", 16, 14, 1000, 100, 0, 0, 4),
-                    new SampleModeInfo("16ch|1000Hz|17bit|LEC|RLDMID|DC-500|NO SINC|G=2|", 16, 14, 1000, 100, 0, 0, 4),
-                    new SampleModeInfo("16ch|1000Hz|17bit|LEC|RLDMID|20-450|SINC|G=1|", 16, 14, 1000, 100, 0, 0, 4),
+                    new SampleModeInfo("16ch|1000Hz|17bit|LEC|RLDMID|DC-500|NO SINC|G=1|", 16, 14, 14 / Pipeline.FrameLength, 100, 0, 0, 4),
+                    new SampleModeInfo("16ch|1000Hz|17bit|LEC|RLDMID|DC-500|NO SINC|G=2|", 16, 14, 14 / Pipeline.FrameLength, 100, 0, 0, 4),
+                    new SampleModeInfo("16ch|1000Hz|17bit|LEC|RLDMID|20-450|SINC|G=1|", 16, 14, 14 / Pipeline.FrameLength, 100, 0, 0, 4),
                     new SampleModeInfo("8ch|2000Hz|24bit|LEC|RLDMID|20-950|SINC|G=1|", 8, 27, 2000, 100, 0, 0, 4)
                 }
             }
