@@ -67,7 +67,7 @@ namespace TaltarexDiscover.Tests
         }
 
         [Fact]
-        public void StreamingServicePreviewsOnlyWhenNothingStreamsAndStopsARecording()
+        public void StreamingServicePreviewsOnlyWhenNothingStreamsAndTheSensorListIsIdle()
         {
             var state = new ApplicationStateViewModel();
             var service = new SolmeLixService(state, null, null, null, new OverlayViewModel(), new StreamingInfoModel());
@@ -79,6 +79,20 @@ namespace TaltarexDiscover.Tests
 
             state.State = ApplicationState.Shpf;
             Assert.False(service.StartStopCommand.CanExecute(null));
+
+            state.State = ApplicationState.PostStream;
+            state.IsSensorListIdle = false;
+            Assert.False(service.SignalPreviewCommand.CanExecute(null));
+            Assert.False(service.StartStopCommand.CanExecute(null));
+            state.State = ApplicationState.Preview;
+            Assert.True(service.StartStopCommand.CanExecute(null));
+
+            var requeried = 0;
+            service.SignalPreviewCommand.CanExecuteChanged += (sender, e) => requeried++;
+            state.State = ApplicationState.Idle;
+            state.IsSensorListIdle = true;
+            Assert.Equal(2, requeried);
+            Assert.True(service.SignalPreviewCommand.CanExecute(null));
         }
     }
 }

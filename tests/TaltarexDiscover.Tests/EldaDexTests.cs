@@ -242,6 +242,53 @@ namespace TaltarexDiscover.Tests
             Assert.All(tcu.Sensors, sensor => Assert.False(((TCUSensorBridge)sensor).Component.IsPoweredOn));
         }
 
+        [Fact]
+        public async Task ARePairedSensorShowsItsNewNumberAndKeepsTheChannelNamesTyped()
+        {
+            // The sensor list's service needs the shared state that TcuTests set.
+            RuntimeHelpers.RunClassConstructor(typeof(TcuTests).TypeHandle);
+            var rf = NewController();
+            var rfManager = rf.DelsysPipeline.TaltarexRfManager;
+            var service = new SolmeLixService(rf.TCU, 4);
+            TaltarexRfSensorViewModel row = null;
+            var rowChanges = new List<string>();
+            service.SensorAdded += (sender, e) =>
+            {
+                row = e.SensorViewModel;
+                row.PropertyChanged += (s, c) => rowChanges.Add(c.PropertyName);
+            };
+            var numbers = new Queue<int>(new[] { 5, 9 });
+            var pairedTwice = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            rf.TCU.GetNewPairingManagerInstance = pairing =>
+            {
+                // The sensor paired first leaves the base station's list, so the next pairing
+                // finds it again; the third request stays open.
+                rfManager.Components.ForEach(rfManager.RemoveTaltarexComponent);
+                if (numbers.Count == 0)
+                    pairedTwice.SetResult();
+                else
+                {
+                    pairing.EnteredSensorNumber = numbers.Dequeue();
+                    pairing.OkCommand.Execute(null);
+                }
+                return new Popup<PairingViewModel>();
+            };
+
+            service.Pair();
+            await pairedTwice.Task;
+            Assert.Contains(nameof(row.SensorNumber), rowChanges);
+            Assert.Equal("9", row.SensorNumber);
+
+            row.Configuration.OpenConfiguration();
+            var accRange = row.Configuration.ConfigurationOptionRows.SelectMany(r => r.Options).Single(o => o?.Option == "accRange");
+            accRange.SelectedValue = accRange.Values.Single(v => v.Value == "8");
+            // The view reads this on each selection, which moves the sensor to the matching mode.
+            Assert.True(row.Configuration.CanSaveConfiguration);
+            row.Configuration.ChannelGroup.Channels.First().Name = "Biceps";
+            row.Configuration.SaveExitConfiguration();
+            Assert.Equal("Biceps", rf.TCU.Sensors.Single(s => s.SensorNumber == 9).Channels.First().Name);
+        }
+
         private class Popup<T> : PopupViewManager<T>
         {
             public bool Closed { get; private set; }

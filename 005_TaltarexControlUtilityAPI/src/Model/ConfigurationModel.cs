@@ -26,7 +26,6 @@ namespace TaltarexControlUtility_API.Model
 			IDictionary<ConfigurationSource, ICollection<IParsedSampleModeModel>> parsedSampleModes)
 		{
 			SensorData = sensorData;
-			SensorData.PropertyChanged += OnSensorDataPropertyChanged;
 			ConfigurationData = configurationData;
 			ParsedSampleModes = parsedSampleModes;
 
@@ -88,7 +87,13 @@ namespace TaltarexControlUtility_API.Model
 			private get => _sensorData;
 			set
 			{
+				if (_sensorData != null)
+				{
+					_sensorData.PropertyChanged -= OnSensorDataPropertyChanged;
+				}
 				_sensorData = value ?? throw new Exception($"{nameof(SensorData)} cannot be null.");
+				// Channel changes are heard from the current bridge only.
+				_sensorData.PropertyChanged += OnSensorDataPropertyChanged;
 				// Replacing the bridge re-applies the saved mode so the new sensor reports the
 				// same mode string.
 				if (SavedMode != null)

@@ -69,7 +69,8 @@ namespace TaltarexControlUtility_API.Model
         }
 
         /// <summary>
-        /// A re-paired sensor brings a new bridge; the configuration re-applies its saved mode to it.
+        /// A re-paired sensor brings a new bridge; the configuration re-applies its saved mode to it,
+        /// and the views hear of the new number.
         /// </summary>
         public ITCUSensorBridge SensorData
         {
@@ -79,6 +80,7 @@ namespace TaltarexControlUtility_API.Model
                 _sensorData = value;
                 _sensorData.IsSelected = _isSelected;
                 Configuration.SensorData = value;
+                RaisePropertyChanged();
             }
         }
 

@@ -137,6 +137,13 @@ namespace TaltarexControlUtility_API.ViewModel
             {
                 RaisePropertyChanged(nameof(SelectedConfigurationType));
             }
+            else if (e.PropertyName == nameof(ITaltarexRfSensorModel.SensorData))
+            {
+                RaisePropertyChanged(nameof(SensorNumber));
+                RaisePropertyChanged(nameof(SensorType));
+                RaisePropertyChanged(nameof(ImagePath));
+                RaisePropertyChanged(nameof(FirmwareVersion));
+            }
         }
     }
 }

@@ -67,11 +67,12 @@ namespace Plot_and_Store.Service
         private bool IsRecording => _applicationState.State == ApplicationState.Stream || _applicationState.State == ApplicationState.TriggerArmed;
 
         /// <summary>
-        /// A preview starts from the collection tab or after a recording, never during a stream.
+        /// A preview starts from the collection tab or after a recording, never during a stream, and
+        /// only while the sensor list is idle.
         /// </summary>
         private bool CanSignalPreview(object commandParameter)
         {
-            return _applicationState.State == ApplicationState.Idle || _applicationState.State == ApplicationState.PostStream;
+            return (_applicationState.State == ApplicationState.Idle || _applicationState.State == ApplicationState.PostStream) && _applicationState.IsSensorListIdle;
         }
 
         private bool CanStartStop(object commandParameter)
@@ -200,7 +201,7 @@ namespace Plot_and_Store.Service
 
         private void OnApplicationStatePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(ApplicationStateViewModel.State))
+            if (e.PropertyName == nameof(ApplicationStateViewModel.State) || e.PropertyName == nameof(ApplicationStateViewModel.IsSensorListIdle))
             {
                 _signalPreviewCommand.InvokeCanExecuteChanged();
                 _startStopCommand.InvokeCanExecuteChanged();

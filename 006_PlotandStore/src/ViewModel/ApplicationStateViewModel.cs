@@ -11,11 +11,21 @@ namespace Plot_and_Store.ViewModel
     {
         private ApplicationState _state = ApplicationState.Idle;
         private TCUBridge _tcu;
+        private bool _isSensorListIdle = true;
 
         public ApplicationState State
         {
             get => _state;
             set => SetProperty(ref _state, value);
+        }
+
+        /// <summary>
+        /// False while the TCU's sensor list scans, pairs, configures or streams.
+        /// </summary>
+        public bool IsSensorListIdle
+        {
+            get => _isSensorListIdle;
+            set => SetProperty(ref _isSensorListIdle, value);
         }
 
         /// <summary>

@@ -22,6 +22,7 @@ using Plot_and_Store.ViewModel.Plots;
 using Plot_and_Store.ViewModel.Plots.Abstract;
 using Plot_and_Store.ViewModel.Settings;
 using Plot_and_Store.ViewModel.Settings.TaltarexSystems;
+using TaltarexControlUtility_API.Utility;
 
 namespace Plot_and_Store.ViewModel
 {
@@ -52,6 +53,9 @@ namespace Plot_and_Store.ViewModel
             // below.
             _applicationState = new ApplicationStateViewModel();
             _applicationState.PropertyChanged += OnApplicationStatePropertyChanged;
+            // The sensor list's first scan starts while the bridge registers it below, and its later
+            // changes may come from a worker thread, so they reach the state on the UI thread.
+            Singleton.ApplicationStateChange += (sender, e) => Application.Current.Dispatcher.Invoke(() => _applicationState.IsSensorListIdle = e.IsIdle);
 
             HiddenSensorModes.HideModes(SENSOR_TYPE_MAIZE);
 
