@@ -83,7 +83,7 @@ namespace FileWritingUtility
         public bool initialize(List<ComponentParams> componentParams, List<ChannelParams> channelParameters)
         {
             //create the file
-            fileStream = new FileStream(filePath, FileMode.OpenOrCreate);
+            fileStream = new FileStream(filePath, FileMode.Create);
             //intiialize the component and channel lists
             Components = componentParams;
             Channels = channelParameters;
@@ -298,9 +298,8 @@ namespace FileWritingUtility
                 {
                     return false; //erroring out
                 }
-                // Only the first channel is checked for being empty; data in other lists is then
-                // dropped.
-                if (dataIn[0].Count == 0)
+                // Nothing is queued only when every channel is empty.
+                if (dataIn.All(l => l.Count == 0))
                 {
                     return true; //we have no error, but we also didnt write anything
                 }
@@ -327,9 +326,12 @@ namespace FileWritingUtility
                         idx++;
                     }
 
-                    // At most one frame is written per call, so leftover samples stay queued until
-                    // the next call or CleanUp.
-                    return WriteQueue();
+                    // Every full frame is written; samples short of a frame stay queued until the
+                    // next call or CleanUp.
+                    bool written = WriteQueue();
+                    while (written && QueueIsReady())
+                        written = WriteQueue();
+                    return written;
 
                 }
             }
@@ -382,8 +384,8 @@ namespace FileWritingUtility
         }
 
         /// <summary>
-        /// Writes one last frame from what remains, padding short channels with zeros; anything
-        /// beyond one frame's width is not written.
+        /// Writes one last frame from what remains, padding short channels with zeros. AddData
+        /// leaves less than a frame queued.
         /// </summary>
         void FlushQueue()
         {

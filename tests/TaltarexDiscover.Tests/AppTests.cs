@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using SolmeLix.Pipelines;
 using SolmeLix.Bridge;
 using Plot_and_Store.Model;
 using Plot_and_Store.Service;
@@ -9,6 +14,8 @@ using Plot_and_Store.ViewModel.FileSystem.FileSystemInterface;
 using Plot_and_Store.ViewModel.FileSystem.Validation;
 using Plot_and_Store.ViewModel.Licensing;
 using Plot_and_Store.ViewModel.Overlay;
+using Plot_and_Store.ViewModel.Overlay.OverlayContent;
+using Plot_and_Store.ViewModel.Settings.TaltarexSystems;
 using Xunit;
 
 namespace TaltarexDiscover.Tests
@@ -54,6 +61,11 @@ namespace TaltarexDiscover.Tests
             Assert.True(subjects.Add("Ann", out _));
             Assert.True(subjects.Rename("Ann", "Bea", out _));
             Assert.True(Directory.Exists(Path.Combine(root, "AppTests", "Walk", "Bea")));
+            // The root folder's write-access probe leaves a "test" folder of the user's alone.
+            Directory.CreateDirectory(Path.Combine(root, "test", "notes"));
+            var probe = typeof(ProjectSubjectSelectorViewModel).GetMethod("CheckDirectoryAccess", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True((bool)probe.Invoke(RuntimeHelpers.GetUninitializedObject(typeof(ProjectSubjectSelectorViewModel)), new object[] { root }));
+            Assert.True(Directory.Exists(Path.Combine(root, "test", "notes")));
             System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
             Directory.Delete(root, true);
         }
@@ -93,6 +105,37 @@ namespace TaltarexDiscover.Tests
             state.IsSensorListIdle = true;
             Assert.Equal(2, requeried);
             Assert.True(service.SignalPreviewCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void OverlayShowsTheNewestContentUntilThatContentAsksToClose()
+        {
+            var overlay = new OverlayViewModel();
+            var first = new Content();
+            var second = new Content();
+            overlay.Show(first);
+            overlay.Show(second);
+            first.Close();
+            Assert.Same(second, overlay.Content);
+            second.Close();
+            Assert.False(overlay.IsVisible);
+        }
+
+        [Fact]
+        public void SettingsShowADongleThatReportsNoFirmware()
+        {
+            var pipeline = new Pipeline(SourceType.Simulated);
+            pipeline.DataSourceInfo.Add(new Dictionary<string, string> { { "Dongle ID", "77" } });
+            var tab = new TaltarexSystemTabViewModel(pipeline);
+            Assert.Equal("Taltarex Lite Dongle", tab.SystemName);
+            Assert.Null(tab.FirmwareVersion);
+        }
+
+        private class Content : IOverlayContent
+        {
+            public event EventHandler CloseRequested;
+
+            public void Close() => CloseRequested?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -117,8 +117,16 @@ namespace TaltarexDiscover.Tests
             await completed.Task.WaitAsync(TimeSpan.FromSeconds(10));
             Assert.Equal(Pipeline.ProcessState.Armed, pipeline.CurrentState);
             Assert.Single(Directory.GetFiles(Trial(2), "*.csv"));
+            // A session that ends before any data writes no file.
+            var idle = new CSVWriter(DelsysParameters.Instance);
+            idle.Configure(selected);
+            idle.Cleanup(null, null);
+            // The write-access probe leaves a "test" folder of the user's alone.
+            Directory.CreateDirectory(Path.Combine(Trial(Info.TrialNumber), "test", "notes"));
+            Assert.True(rf.FileWriter.HasDirectoryWriteAccess());
+            Assert.True(Directory.Exists(Path.Combine(Trial(Info.TrialNumber), "test", "notes")));
 
-            await rf.ConfigureBridge();
+            Assert.False(await rf.ConfigureBridge());
             Assert.Equal(1, streamingChanges);
             Assert.False(await rf.StartDelayedStreamAsync(-1));
         }
@@ -158,6 +166,7 @@ namespace TaltarexDiscover.Tests
             Assert.True(fs.AddSubject(Info, "Run", "Ann"));
             Assert.True(fs.RenameSubject(Info, "Run", "Ann", "Bob"));
             Assert.False(fs.RenameSubject(Info, "Run", "Ann", "Eve"));
+            Assert.False(fs.RenameSubject(Info, "Run", "Bob", "B\0b"));
             var day = Path.Combine(_root, "Data", "App", "Run", "Bob", "2024-03-02");
             Directory.CreateDirectory(Path.Combine(day, "T_2"));
             Directory.CreateDirectory(Path.Combine(day, "T_1"));

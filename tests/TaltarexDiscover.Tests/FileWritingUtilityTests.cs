@@ -14,6 +14,8 @@ namespace TaltarexDiscover.Tests
         public void WritesARecordingThatReadsBackFieldByField()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".shpf");
+            // A longer file from an earlier run is replaced.
+            File.WriteAllBytes(path, new byte[4096]);
             const int throughput = 2;
             ShpfWriter writer = new ShpfWriter(path, throughput);
             List<ComponentParams> components = new List<ComponentParams>
@@ -31,7 +33,10 @@ namespace TaltarexDiscover.Tests
             Assert.True(writer.initialize(components, channels));
             for (int frame = 0; frame < 3; frame++)
             {
-                Assert.True(writer.AddData(channels.Select(c => Enumerable.Range(0, c.channelWidth).Select(i => frame * 100.0 + c.globalChannelIndex * 10 + i).ToList()).ToList()));
+                var data = channels.Select(c => Enumerable.Range(0, c.channelWidth).Select(i => frame * 100.0 + c.globalChannelIndex * 10 + i).ToList()).ToList();
+                // The first channel's samples come in a later call than the others'.
+                Assert.False(writer.AddData(data.Select((d, i) => i == 0 ? new List<double>() : d).ToList()));
+                Assert.True(writer.AddData(data.Select((d, i) => i == 0 ? d : new List<double>()).ToList()));
             }
             writer.CleanUp();
 
@@ -99,12 +104,14 @@ namespace TaltarexDiscover.Tests
 
             Assert.False(writer.AddData(new List<List<double>> { new List<double> { 1 }, new List<double> { 2 } }));
             Assert.False(writer.AddData(new List<List<double>> { new List<double> { 1, 2 } }));
+            // Three frames' worth in one call.
+            Assert.True(writer.AddData(new List<List<double>> { new List<double> { 3, 4, 5, 6, 7, 8, 9, 10 } }));
             writer.CleanUp();
 
             byte[] bytes = File.ReadAllBytes(path);
             File.Delete(path);
-            Assert.Equal(1, BitConverter.ToInt32(bytes, 81));
-            Assert.Equal(new[] { 1.0, 2.0, 0.0 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToDouble(bytes, bytes.Length - 24 + 8 * i)));
+            Assert.Equal(4, BitConverter.ToInt32(bytes, 81));
+            Assert.Equal(new[] { 10.0, 0.0, 0.0 }, Enumerable.Range(0, 3).Select(i => BitConverter.ToDouble(bytes, bytes.Length - 24 + 8 * i)));
         }
 
         private static void SkipComponent(BinaryReader reader)

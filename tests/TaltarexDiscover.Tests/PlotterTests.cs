@@ -49,6 +49,12 @@ namespace TaltarexDiscover.Tests
 
             Assert.Equal(20, range.Min);
             Assert.Equal(30, range.Max);
+
+            // A user zoom narrower than half a unit keeps a window of one unit.
+            var scrolling = new ScrollingViewportManager(10, 0);
+            scrolling.AttachSciChartSurface(new Surface { ZoomState = ZoomStates.UserZoomed });
+            scrolling.CalculateNewXAxisRange(new Axis { VisibleRange = new DoubleRange(2, 2.3), DataRange = new DoubleRange(0, 23.4) });
+            Assert.Equal(1, scrolling._windowSize);
         }
 
         [Fact]

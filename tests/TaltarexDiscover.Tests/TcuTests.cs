@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using TaltarexControlUtility_API.Bridge;
 using TaltarexControlUtility_API.Model;
 using TaltarexControlUtility_API.Service;
@@ -82,6 +83,8 @@ namespace TaltarexDiscover.Tests
         [InlineData(false, "1 HF Chan, 3 LF Chans (x1813)", "UNKNOWN gain=1813,hfChannels=1,lfChannels=3")]
         [InlineData(true, MAIZE_G1, "EMG_16_CH bandwidth=DC-500,ec=local,emgBits=17,emgChannels=16,emgRate=1000,gain=1,rld=RLDMID,rldMon=off,sinc=off")]
         [InlineData(true, "4ch|2000Hz|24bit|LEC|RLDMID|20-950|SINC|G=6|1,2,3,4|", "EMG_4_CH activeChannels=1,2,3,4,bandwidth=20-950,ec=local,emgBits=24,emgChannels=4,emgRate=2000,gain=6,rld=RLDMID,sinc=on")]
+        [InlineData(false, "EMG (x1000), 20-450Hz", "EMG bandwidth=20-450,emgChannels=1,gain=1000")]
+        [InlineData(false, "EMG raw x4, 20-450Hz, ACC 16g", "EMG_ACC accRange=16,bandwidth=20-450,emgChannels=4,signalType=raw")]
         public void ParsersReadTheListedModeStrings(bool isMaize, string mode, string expected)
         {
             var parsed = (isMaize ? new MaizeSensorModeParser() : new TaltarexSensorModeParser()).ParseMode(mode);
@@ -98,6 +101,22 @@ namespace TaltarexDiscover.Tests
             Assert.ThrowsAny<Exception>(() => (isMaize ? new MaizeSensorModeParser() : new TaltarexSensorModeParser()).ParseMode(mode));
         }
 
+        [Theory]
+        [InlineData("40-43", false)]
+        [InlineData("44", true)]
+        public void PairingRefusesOnlyFirmwareOlderThan40Dash44(string firmware, bool valid)
+        {
+            var check = typeof(SolmeLixService).GetMethod("HasValidSensorFirmware", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(valid, check.Invoke(RuntimeHelpers.GetUninitializedObject(typeof(SolmeLixService)), new object[] { new FakeSensor(14, EMG_ACC_16G) { FirmwareVersion = firmware } }));
+        }
+
+        [Fact]
+        public void SensorInformationCountsWholeDaysOfTimeOnAsHours()
+        {
+            var sensor = new FakeSensor(14, EMG_ACC_16G, EMG_ACC_16G) { PowerOnTimeSeconds = 90061 };
+            Assert.Equal("25h 1m 1s", new SensorInformationWindowViewModel(new TaltarexRfSensorModel(sensor)).TimeOn);
+        }
+
         private class FakeSensor : ITCUSensorBridge
         {
             public FakeSensor(int type, string selected, params string[] modes)
@@ -111,14 +130,14 @@ namespace TaltarexDiscover.Tests
             public int SensorId => 1;
             public int SensorNumber => 1;
             public int SensorType { get; }
-            public string FirmwareVersion => "40-44";
+            public string FirmwareVersion { get; set; } = "40-44";
             public ICollection<string> SampleModes { get; }
             public string SelectedSampleMode { get; set; }
             public int SelectedSampleModeNumber => 0;
             public int Bandwidth => 1;
             public ICollection<ITCUSensorChannelBridge> Channels => new List<ITCUSensorChannelBridge>();
             public int PowerOnCount => 0;
-            public int PowerOnTimeSeconds => 0;
+            public int PowerOnTimeSeconds { get; set; }
             public bool IsSelected { get; set; }
         }
     }

@@ -172,16 +172,20 @@ namespace EldaDex.API
         /// <summary>
         /// Configures bridge for streaming.
         /// </summary>
-        /// <returns></returns>
-        public Task ConfigureBridge() =>
+        /// <returns>
+        /// Returns <value>true</value> when the new stream controller is configured; <value>false</value> otherwise.
+        /// </returns>
+        public Task<bool> ConfigureBridge() =>
             ConfigureBridge(new DataCollectionConfiguration());
 
         /// <summary>
         /// Configures bridge for streaming using <paramref name="configuration"/> parameters.
         /// </summary>
         /// <param name="configuration"></param>
-        /// <returns></returns>
-        public async Task ConfigureBridge(StreamConfiguration configuration)
+        /// <returns>
+        /// Returns <value>true</value> when the new stream controller is configured; <value>false</value> otherwise.
+        /// </returns>
+        public async Task<bool> ConfigureBridge(StreamConfiguration configuration)
         {
             await PipelineMutex.WaitAsync();
             try
@@ -201,16 +205,18 @@ namespace EldaDex.API
                 if (_streamController is DataCollectionController controller) controller.Preview = _previewMode;
 
                 await _streamController.ConfigureAsync(StartTrigger, StopTrigger);
+                return true;
             }
             catch (Exception e)
             {
-                // Failures, including the still-armed exception above, are only logged; the
-                // caller's task completes normally and _streamController may be left unchanged.
+                // Failures, including the still-armed exception above, are logged and reported as
+                // false; _streamController may be left unchanged.
                 DebugLog.Write(e.ToString());
             }
             finally
             { PipelineMutex.Release(); }
 
+            return false;
 
         }
 
@@ -243,9 +249,9 @@ namespace EldaDex.API
             try
             {
                 var rfManager = DelsysPipeline.TaltarexRfManager;
-                // A component is added only while the count is at most the number of slots;
-                // otherwise the method falls through and returns false.
-                if (rfManager.Components.Count() <= rfManager.SupportedNumberOfSlots())
+                // A component is added only while a slot is free; otherwise the method falls
+                // through and returns false.
+                if (rfManager.Components.Count() < rfManager.SupportedNumberOfSlots())
                 {
                     return await rfManager.AddTaltarexComponent(_pairingCancellationTokenSource.Token, sensorNumber, true);
                 }

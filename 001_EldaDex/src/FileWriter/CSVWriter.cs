@@ -97,7 +97,7 @@ namespace EldaDex.FileWriter
 
         /// <summary>
         /// Converts only when exactly one matching .shpf exists; returns false when none or several
-        /// match, or when no data is read.
+        /// match, when the file can't be loaded, or when no data is read.
         /// </summary>
         public bool WriteCSVFromSHPF(string projectName, string subjectName, string day, string trialName, string csvPath = "")
         {
@@ -110,6 +110,7 @@ namespace EldaDex.FileWriter
             if(filepaths.Length == 1 && System.IO.File.Exists(filepaths[0]))
             {
                 Pipeline pipeline = MasterBridge.GetSimulatedPipeline(filepaths[0]);
+                if (pipeline == null) return false;
                 _fileinfo = System.IO.File.GetCreationTime(filepaths[0]).ToString();
 
                 MasterBridge.CurrentSHPFVersion = pipeline.TaltarexSimulatedManager.GetShpfVersion();
@@ -337,15 +338,19 @@ namespace EldaDex.FileWriter
         #region Events
 
         /// <summary>
-        /// Writes only when Configure ran; afterwards the next ServeDataToWriter starts a fresh
-        /// store and file path.
+        /// Writes only when Configure ran and data arrived since; afterwards the next
+        /// ServeDataToWriter starts a fresh store and file path.
         /// </summary>
         internal void Cleanup(object sender, CollectionCompleteEvent e)
         {
             if (IsInitialized)
             { 
-                if (_data != null) collection_time_s = _data[0].Count / _liveSampleRate;
-                WriteDataToFile();
+                // A session without data has no file path of its own, so nothing is written.
+                if (!_shouldInitDataStore)
+                {
+                    if (_data != null) collection_time_s = _data[0].Count / _liveSampleRate;
+                    WriteDataToFile();
+                }
                 ClearMetaData();
                 _shouldInitDataStore = true;
                 CleanUp();

@@ -105,7 +105,7 @@ namespace EldaDex.FileWriter {
         internal bool ReadParameterFile() {
             try {
                 ProjectInformation info = _delsysParameters.ProjectInfo;
-                StreamReader file = new StreamReader(info.TrialLocationHistory[info.TrialNumber][info.ReportNumber]);
+                using StreamReader file = new StreamReader(info.TrialLocationHistory[info.TrialNumber][info.ReportNumber]);
                 info.ProjectName = file.ReadLine();
                 info.SubjectName = file.ReadLine();
                 // This expects the third line to look like "Trial 3" and takes the token after the

@@ -795,7 +795,7 @@ namespace EldaDex.Plotter
 
         private static Pipeline GetSimulatedPipeline(string shpfPath)
         {
-            MasterBridge.Instance.LoadDataSource(SourceType.Simulated);
+            if (!MasterBridge.Instance.LoadDataSource(SourceType.Simulated)) return null;
             // The newly loaded simulated pipeline is taken as the last one registered. It is
             // removed from the controller after the sensors are read, and the caller keeps the
             // only reference.
@@ -808,7 +808,15 @@ namespace EldaDex.Plotter
                 simulatedPipeline.TaltarexSimulatedManager.RemoveComponent(shpfSensor);
             }
             // Grab the new shpf simulated sensors
-            simulatedPipeline.TaltarexSimulatedManager.AddShpfSensor(shpfPath);
+            try
+            {
+                simulatedPipeline.TaltarexSimulatedManager.AddShpfSensor(shpfPath);
+            }
+            catch
+            {
+                PipelineController.Instance.RemovePipeline(index);
+                throw;
+            }
 
             // Remove the pipeline
             PipelineController.Instance.RemovePipeline(index);
@@ -953,7 +961,7 @@ namespace EldaDex.Plotter
             // The grid is cleared even if the file turns out to be missing, so a failed replay
             // leaves an empty view.
             plotGrid?.Children.Clear();
-            if (!File.Exists(shpfPath)) return false;
+            if (!File.Exists(shpfPath) || plotterComponents == null) return false;
             // File data is read on a worker thread while the plots are configured and built on the
             // calling thread. It is awaited only once the charts exist.
             var shpfData = Task.Run(() => MasterBridge.Instance.GetShpfFileData(shpfPath, true));
@@ -968,6 +976,7 @@ namespace EldaDex.Plotter
         {
             if (!File.Exists(shpfPath)) return null;
             var simPipeline = GetSimulatedPipeline(shpfPath);
+            if (simPipeline == null) return null;
 
             List<SimulatedComponent> simulatedComponents;
             // Files before version 4 store channels without a per-sensor grouping. Those are

@@ -609,10 +609,10 @@ namespace Plotter.ViewModel
 
         private int FindClosestXValue(IList<double> l, double value)
         {
-            // Binary search over X values assumed sorted ascending; returns the last probed mid,
-            // which can be the element just below or just above the target. Example: values
-            // 0,1,2,3 and target 1.4 give mid 2 after low and high cross. An empty list makes high
-            // -1 and ElementAt throws.
+            // Binary search over X values assumed sorted ascending; the last probed mid lies just
+            // below or just above the target, so the nearer of it and its neighbour on the
+            // target's side is returned. Example: values 0,1,2,3 and target 1.4 give 1. An empty
+            // list makes high -1 and ElementAt throws.
             int low = 0, high = l.Count() - 1, mid = 0;
             do
             {
@@ -628,6 +628,9 @@ namespace Plotter.ViewModel
                 }
             } while (low <= high);
 
+            int neighbour = value > l.ElementAt(mid) ? mid + 1 : mid - 1;
+            if (neighbour >= 0 && neighbour < l.Count() && Math.Abs(l.ElementAt(neighbour) - value) < Math.Abs(l.ElementAt(mid) - value))
+                mid = neighbour;
             return mid;
         }
         /// <summary>
@@ -645,8 +648,8 @@ namespace Plotter.ViewModel
             }
             else if (_metricsXStartIndex == _metricsXEndIndex)
             {
-                // Equal cursor indexes give a single zero element, not the Y value at that index.
-                return new double[1]; //logically closest to 1 value, so return an array of length 1
+                // Equal cursor indexes give the single Y value at that index.
+                return new double[] { list[_metricsXStartIndex] }; //logically closest to 1 value, so return an array of length 1
             }
             else
             {
@@ -954,6 +957,8 @@ namespace Plotter.ViewModel
                     );
 
 
+                if (OverviewViewModel != null)
+                    this.PropertyChanged -= OverviewViewModel.OnPlotterViewModelPropertyChanged;
                 OverviewViewModel = new PlotControls.OverviewViewModel(lineRenderableSeriesViewModel, 
                     eventIndicatorAnnotations, 
                     (customPlotsPost[0].PlotViewModel.Plots[0].View.plotSurface.XAxis as NumericAxis),
@@ -1021,8 +1026,8 @@ namespace Plotter.ViewModel
                 {
                     var plotViewModel = plot.PlotViewModel;
                     // Window size comes from the largest X in the first series, with 10.0 when
-                    // that series is null.
-                    double storageMax = plotViewModel.RenderableSeries[0]?.DataSeries.XRange.AsDoubleRange().Max ?? 10.0;
+                    // there is no series.
+                    double storageMax = plotViewModel.RenderableSeries.FirstOrDefault()?.DataSeries.XRange.AsDoubleRange().Max ?? 10.0;
                     CustomViewportManager viewportManager = new CustomViewportManager(storageMax, 0); // initial window size will be set based on time recording.
                     var innerViewModel = new MultiSurfaceStackedPlotViewModel(plotViewModel.Name, plotViewModel.PlotTitle, viewportManager)
                     {
@@ -1090,12 +1095,11 @@ namespace Plotter.ViewModel
             return null;
         }
         /// <summary>
-        /// When customPlots is non-null the post plots are appended to that live list itself, not
-        /// to a copy.
+        /// Clears the data of the live and the post plots, gathered in a new list.
         /// </summary>
         public void ClearAllCustomChartData()
         {
-            var plots = customPlots ?? new List<CustomStackedPlotViewModel>(0);
+            var plots = new List<CustomStackedPlotViewModel>(customPlots ?? new List<CustomStackedPlotViewModel>(0));
             plots.AddRange(customPlotsPost ?? new List<CustomStackedPlotViewModel>(0));
             foreach (var plot in plots)
             {

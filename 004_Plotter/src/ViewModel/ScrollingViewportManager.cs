@@ -89,9 +89,9 @@ namespace Plotter.ViewModel
 			{
 				var max = current.Max;
 				var min = current.Min;
-				// The rounded width of the user's zoom becomes the new window size. An unchanged
-				// width means the zoom has settled, so scrolling stops.
-				double cur = Math.Round(max - min, 0);
+				// The rounded width of the user's zoom, at least one unit, becomes the new window
+				// size. An unchanged width means the zoom has settled, so scrolling stops.
+				double cur = Math.Max(1, Math.Round(max - min, 0));
 
 				if (cur == _windowSize)
 				{

@@ -55,7 +55,7 @@ namespace TaltarexControlUtility_API.Service
         /// <summary>
         /// This getter has a side effect. While the view is open, it sets the selected mode to the
         /// mode matching the selections, or to the saved mode when the selections are incomplete.
-        /// GetSelectedMode can throw when several modes match.
+        /// GetSelectedMode can throw when no mode or several modes match.
         /// </summary>
         public bool CanSaveConfiguration
         {
@@ -259,8 +259,8 @@ namespace TaltarexControlUtility_API.Service
         /// <summary>
         /// Narrows the candidate modes one visible option at a time, keeping modes whose
         /// configuration for that option equals the selected value. Every visible option must have
-        /// a value selected. Matching more than one mode throws, with the candidates listed in the
-        /// message.
+        /// a value selected. Matching no mode or more than one mode throws, with any candidates
+        /// listed in the message.
         /// </summary>
         private IParsedSampleModeModel GetSelectedMode()
         {
@@ -295,8 +295,8 @@ namespace TaltarexControlUtility_API.Service
                     {
                         modeModelsString += "\r\n" + modeModel.ModeString;
                     }
-                    throw new Exception(modeModelsString);
                 }
+                throw new Exception(modeModelsString);
             }
 
             return modeModels.First();

@@ -124,9 +124,9 @@ namespace TaltarexControlUtility_API.Service
             int minorVersion;
             // Accepts "major-minor" firmware strings. It returns false only when both parts parse,
             // the major is 40 and the minor is below 44. For example "40-43" is rejected while
-            // "40-44" and "41-0" pass. A string that doesn't parse counts as valid, and a string
-            // with no '-' throws on tmpStore[1].
+            // "40-44" and "41-0" pass. A string that doesn't parse, or has no '-', counts as valid.
             return !int.TryParse(tmpStore[0], out majorVersion)
+                || tmpStore.Length < 2
                 || !int.TryParse(tmpStore[1], out minorVersion)
                 || majorVersion != 40
                 || !(minorVersion < 44);

@@ -100,6 +100,9 @@ namespace TaltarexControlUtility_API.Utility
                     if (paren == 1 && input[i - 1] == 'x') // gain
                     {
                         configurations.Add("gain", ReadDigits(input, ref i));
+                        // Steps back so the loop's i++ reads the character after the gain, such as
+                        // its closing parenthesis.
+                        i--;
                     }
                     else
                     {
@@ -120,8 +123,8 @@ namespace TaltarexControlUtility_API.Utility
                         }
 
                         current = input[i];
-                        // Assumes at least two characters follow the value.
-                        char nextChar = input[i + 1];
+                        // A unit at the very end of the text has no next character.
+                        char nextChar = i + 1 < input.Length ? input[i + 1] : ' ';
 
                         // The loop's i++ will skip this unit character, so its parentheses must be
                         // counted here or the depth would drift.
@@ -203,6 +206,11 @@ namespace TaltarexControlUtility_API.Utility
                         {
                             configurations.Add(lastConfigurtion + "Channels", value);
                         }
+                    }
+                    // A top-level comma right after the value still ends the subject.
+                    if (paren == 0 && input[i] == ',')
+                    {
+                        lastConfigurtion = null;
                     }
                     // i is on the unit character, which the loop's i++ now skips.
                     continue;

@@ -43,10 +43,9 @@ namespace TaltarexControlUtility_API.ViewModel
         {
             get
             {
-                // Whole days do not appear, because %h is only the hours part. For example, 90061
-                // s shows as 1h 1m 1s.
+                // Whole days count as hours. For example, 90061 s shows as 25h 1m 1s.
                 var timeOn = new TimeSpan(0, 0, _model.PowerOnTimeSeconds);
-                return $"{timeOn:%h}h {timeOn:%m}m {timeOn:%s}s";
+                return $"{(int)timeOn.TotalHours}h {timeOn:%m}m {timeOn:%s}s";
             }
         }
 

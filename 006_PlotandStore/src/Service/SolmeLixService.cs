@@ -83,7 +83,8 @@ namespace Plot_and_Store.Service
         private async void OnSignalPreview(object commandParameter)
         {
             RfPipeline.PreviewMode = true;
-            await ConfigureAsync();
+            if (!await ConfigureAsync())
+                return;
             _applicationState.State = ApplicationState.Preview;
             await RfPipeline.StartStreamAsync();
         }
@@ -96,15 +97,21 @@ namespace Plot_and_Store.Service
                 await StartRecordingAsync();
         }
 
-        private async Task ConfigureAsync()
+        /// <summary>
+        /// False when the pipeline could not be configured; nothing is streamed then.
+        /// </summary>
+        private async Task<bool> ConfigureAsync()
         {
-            await RfPipeline.ConfigureBridge();
+            if (!await RfPipeline.ConfigureBridge())
+                return false;
             RfPipeline.InitializeDefaultPlotterConfiguration();
+            return true;
         }
 
         /// <summary>
-        /// Nothing is recorded when the trial folder can't be written to, or when the user
-        /// declines to overwrite the trial already stored under the same name and number.
+        /// Nothing is recorded when the trial folder can't be written to, when the user declines
+        /// to overwrite the trial already stored under the same name and number, or when the
+        /// pipeline can't be configured.
         /// </summary>
         private async Task StartRecordingAsync()
         {
@@ -124,7 +131,13 @@ namespace Plot_and_Store.Service
                 await StopPreviewStreamingAsync();
 
             RfPipeline.PreviewMode = false;
-            await ConfigureAsync();
+            if (!await ConfigureAsync())
+            {
+                // A preview stopped above has ended.
+                if (_applicationState.State == ApplicationState.Preview)
+                    _applicationState.State = ApplicationState.Idle;
+                return;
+            }
             // A timed collection or a stop trigger ends the run on the pipeline's side.
             RfPipeline.DelsysPipeline.CollectionComplete += OnCollectionComplete;
 

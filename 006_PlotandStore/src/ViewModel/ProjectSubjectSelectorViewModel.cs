@@ -99,20 +99,21 @@ namespace Plot_and_Store.ViewModel
             }
         }
         /// <summary>
-        /// Creates and removes a "test" subfolder. Only UnauthorizedAccessException is caught;
-        /// other IO errors pass to the caller. An existing "test" folder is deleted too.
+        /// Creates and removes a subfolder with a new unique name, so no folder of the user's is
+        /// touched. Only UnauthorizedAccessException is caught; other IO errors pass to the caller.
         /// </summary>
         private bool CheckDirectoryAccess(string path)         // checks whether the selected folder allows for content to be written to it
         {
+            string testPath = System.IO.Path.Combine(path, Guid.NewGuid().ToString());
             try
             {
-                System.IO.Directory.CreateDirectory(path + "/test");
+                System.IO.Directory.CreateDirectory(testPath);
             }
             catch (UnauthorizedAccessException)
             {
                 return false;
             }
-            System.IO.Directory.Delete(path + "/test");
+            System.IO.Directory.Delete(testPath);
             return true;
         }
 

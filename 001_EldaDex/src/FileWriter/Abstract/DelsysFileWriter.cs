@@ -36,17 +36,17 @@ namespace EldaDex.FileWriter.Abstract {
         }
 
         /// <summary>
-        /// Probes access by creating and removing a "test" subfolder. Only
+        /// Probes access by creating and removing a subfolder with a new unique name. Only
         /// UnauthorizedAccessException maps to false, and other IO errors propagate.
         /// </summary>
         public bool HasDirectoryWriteAccess() {
-            string trialDirectoryPath = GetTrialDirectoryPath(_delsysParameters);            
+            string testPath = Path.Combine(GetTrialDirectoryPath(_delsysParameters), Guid.NewGuid().ToString());
             try {
-                Directory.CreateDirectory(trialDirectoryPath+"/test");
+                Directory.CreateDirectory(testPath);
             } catch (UnauthorizedAccessException) {                
                 return false;
             }
-            Directory.Delete(trialDirectoryPath+"/test");
+            Directory.Delete(testPath);
             return true;
         }       
 

@@ -158,7 +158,7 @@ namespace EldaDex.FileWriter.Utility {
             if (!Directory.Exists(directoryPath)) return false;
             try {
                 Directory.Move(directoryPath, Path.Combine(parentDirectory, newName));
-            } catch (IOException) {
+            } catch {
                 return false;
             }
             return true;

@@ -223,9 +223,8 @@ namespace SolmeLix.Bridge
         {
             if(LoadDataSource(SourceType.Wired))
             {
-                // Takes the first pipeline in the list, which is the one just added only when no
-                // pipeline existed before this call.
-                RfPipelineController = new RfPipelineController(PipelineController.Instance.PipelineIds[0], DelsysParameters.Instance, CsvWriter, Plotter);
+                // LoadDataSource appends, so the pipeline just added is the last one in the list.
+                RfPipelineController = new RfPipelineController(PipelineController.Instance.PipelineIds[PipelineController.Instance.PipelineIds.Count - 1], DelsysParameters.Instance, CsvWriter, Plotter);
                 APIInitalized = true;
 
                 // The handlers read the obsolete events at raise time, so subscribers added later
@@ -341,11 +340,12 @@ namespace SolmeLix.Bridge
         
         /// <summary>
         /// Loads the file into a temporary simulated pipeline, returns one list of values per
-        /// channel, then removes that pipeline again.
+        /// channel, then removes that pipeline again. Returns null when the simulated source
+        /// can't be loaded.
         /// </summary>
         public List<double>[] GetShpfFileData(string shpfPath, bool containsSkinCheck = true)
         {
-            LoadDataSource(SourceType.Simulated);
+            if (!LoadDataSource(SourceType.Simulated)) return null;
 
             // LoadDataSource appends, so the simulated pipeline is taken as the last one in the
             // list.
@@ -358,7 +358,16 @@ namespace SolmeLix.Bridge
                 simPipeline.TaltarexSimulatedManager.RemoveComponent(component);
             }
 
-            simPipeline.TaltarexSimulatedManager.AddShpfSensor(shpfPath);
+            try
+            {
+                simPipeline.TaltarexSimulatedManager.AddShpfSensor(shpfPath);
+            }
+            catch
+            {
+                // A file that can't be read leaves no temporary pipeline behind.
+                PipelineController.Instance.RemovePipeline(idx);
+                throw;
+            }
 
             int channelCount = 0;
             // Only counts, so the ordering does not affect the total. Sensors with 4 and 2
@@ -481,11 +490,11 @@ namespace SolmeLix.Bridge
         /// <summary>
         /// Static but goes through Instance, so it needs DelsysParameters set and creates the
         /// singleton if needed. The returned pipeline has already been removed from
-        /// PipelineController.
+        /// PipelineController. Returns null when the simulated source can't be loaded.
         /// </summary>
         public static Pipeline GetSimulatedPipeline(string shpfPath)
         {
-            Instance.LoadDataSource(SourceType.Simulated);
+            if (!Instance.LoadDataSource(SourceType.Simulated)) return null;
 
             int idx = PipelineController.Instance.PipelineIds.Count - 1;
             Pipeline simPipeline = PipelineController.Instance.PipelineIds[idx];
@@ -495,7 +504,15 @@ namespace SolmeLix.Bridge
                 simPipeline.TaltarexSimulatedManager.RemoveComponent(component);
             }
 
-            simPipeline.TaltarexSimulatedManager.AddShpfSensor(shpfPath);
+            try
+            {
+                simPipeline.TaltarexSimulatedManager.AddShpfSensor(shpfPath);
+            }
+            catch
+            {
+                PipelineController.Instance.RemovePipeline(idx);
+                throw;
+            }
 
             // Removed only from the controller's list; the pipeline object and the components
             // loaded from the file are still returned.

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Windows;
 using TaltarexControlUtility_API.Bridge;
 using TaltarexControlUtility_API.ViewModel.Configuration;
 using TaltarexControlUtility_API.ViewModel.Configuration.Interfaces;
@@ -27,11 +29,11 @@ namespace EldaDex.TCU.Configuration
         }
 
         /// <summary>
-        /// Only the most recently opened window is kept, so a close closes that one.
+        /// Closes the window of the view model that reported the close.
         /// </summary>
         private void OnConfigurationViewModelConfigurationViewClosed(object? sender, EventArgs e)
         {
-            _configWindow.Close();
+            Application.Current.Windows.OfType<ConfigurationWindow>().FirstOrDefault(window => window.DataContext == sender)?.Close();
         }
     }
 }

@@ -424,7 +424,7 @@ namespace Plotter.ViewModel.Plots
                 foreach (var plot in Plots)
                 {
                     plot.IsMouseWheelZoomEnabled = true; // enables mouse input
-                    plot.MouseWheelZoomActionType = ActionType.Pan;
+                    plot.MouseWheelZoomActionType = ActionType.Zoom;
                     plot.IsRubberZoomEnabled = false; // disables drag zoom input
                 }
             }
@@ -433,7 +433,7 @@ namespace Plotter.ViewModel.Plots
                 foreach (var plot in Plots)
                 {
                     plot.IsRubberZoomEnabled = true;
-                    plot.MouseWheelZoomActionType = ActionType.Zoom;
+                    plot.MouseWheelZoomActionType = ActionType.Pan;
                 }
             }
         }

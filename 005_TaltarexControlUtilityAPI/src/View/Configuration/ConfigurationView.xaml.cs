@@ -28,12 +28,12 @@ namespace TaltarexControlUtility_API.View.Configuration
         }
 
         /// <summary>
-        /// Exit also saves, passing bSave true, the same as when leaving through Save.
+        /// Exit leaves without saving, so the saved mode is restored.
         /// </summary>
         private void ExitButton_Click(object sender, RoutedEventArgs e)
         {
 
-            (DataContext as ViewModel.Configuration.ConfigurationViewModel).CloseConfiguration(bSave:true);
+            (DataContext as ViewModel.Configuration.ConfigurationViewModel).CloseConfiguration(bSave:false);
         }
 
         /// <summary>

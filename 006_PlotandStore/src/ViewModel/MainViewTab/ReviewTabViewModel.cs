@@ -127,8 +127,8 @@ namespace Plot_and_Store.ViewModel.MainViewTab
             else
             {
                 loadingOverlay.HideLoadingMessage();
-                // On failure the message is hidden before throwing from the async void handler.
-                throw new Exception("Could not load the selected file");
+                // On failure the loading message gives way to a message box.
+                MessageBox.Show("Could not load the selected file");
             }
             loadingOverlay.HideLoadingMessage();
         }

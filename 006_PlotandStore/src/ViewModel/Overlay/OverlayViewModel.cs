@@ -26,7 +26,9 @@ namespace Plot_and_Store.ViewModel.Overlay
 
         public void Show(IOverlayContent content)
         {
-            // Showing new content without Hide leaves the previous content subscribed.
+            // Content that is replaced without Hide can no longer close the overlay.
+            if (Content != null)
+                Content.CloseRequested -= OnOverlayContentCloseRequested;
             content.CloseRequested += OnOverlayContentCloseRequested;
             Content = content;
         }

@@ -11,7 +11,7 @@ namespace EldaDex.TCU.MetaData.Model
     {
         public bool Equals([AllowNull] ChannelMetaDataModel x, [AllowNull] ChannelMetaDataModel y)
         {
-            return x?.DefaultName == y?.DefaultName && x?.Name == y?.Name;
+            return (x == null) == (y == null) && x?.DefaultName == y?.DefaultName && x?.Name == y?.Name;
         }
 
         public int GetHashCode([DisallowNull] ChannelMetaDataModel obj)

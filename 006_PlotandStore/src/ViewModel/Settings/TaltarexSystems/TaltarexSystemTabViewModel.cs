@@ -31,9 +31,8 @@ namespace Plot_and_Store.ViewModel.Settings.TaltarexSystems
                 else if (data.TryGetValue("Dongle ID", out string dongleId))
                 {
                     // A dongle reports its firmware as several parts separated by '|'; only the
-                    // first part is kept. If no "Firmware Version" key was found, FirmwareVersion
-                    // is null here and Split throws.
-                    FirmwareVersion = FirmwareVersion.Split('|')[0].Trim();
+                    // first part is kept. Without a "Firmware Version" key it stays null.
+                    FirmwareVersion = FirmwareVersion?.Split('|')[0].Trim();
                     SerialNumber = dongleId;
                     SystemName = "Taltarex Lite Dongle";
                 }
