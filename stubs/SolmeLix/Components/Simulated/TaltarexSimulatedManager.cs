@@ -1,4 +1,4 @@
-// Stand-in for the device SDK: the replay manager, reading SHPF files written by 003's ShpfWriter.
+// Stand-in for the device SDK: the replay manager, reading SHPF files written by FileWritingUtility's ShpfWriter.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
