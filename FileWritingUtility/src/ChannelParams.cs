@@ -19,7 +19,7 @@ namespace FileWritingUtility
         public double rangeMin, rangeMax;
         public double sampleRate, requestedSampleRate;
         public double perChannelBaseFrequencyDivider;
-        public int physicalnumberOfChannelsber, systemnumberOfChannelsber;
+        public int physicalNumber, systemNumber;
         public bool logThisChannel, userSensorValues;
         public int assignedTimeChannelIndex;
         public double timeIncrement;
