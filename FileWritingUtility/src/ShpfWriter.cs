@@ -201,7 +201,7 @@ namespace FileWritingUtility
                 Add(tempbyte);
                 Add(chan.assignedTimeChannelIndex);
                 Add(chan.timeIncrement);
-                Add(Convert.ToInt32(chan.channelWidth));
+                Add(chan.channelWidth);
                 Add(chan.hpfChannelType);
                 Add(chan.channelDataType);
                 Add((byte)chan.name.Length);
@@ -273,7 +273,7 @@ namespace FileWritingUtility
             long pos = fileStream.Position;
             fileStream.Position = 81;
             fileStream.Write(
-                BitConverter.GetBytes((int)frameCounter), 0 , sizeof(int));
+                BitConverter.GetBytes(frameCounter), 0 , sizeof(int));
             fileStream.Position = pos;
         }
 
@@ -435,7 +435,7 @@ namespace FileWritingUtility
         {
             for (int i = 0; i < n; i++)
             {
-                data.Add((byte)0);
+                data.Add(0);
             }
         }
 
