@@ -198,7 +198,7 @@ namespace PelsaLia
             if (flag)
                 input = (byte)(input | (1 << position));
             else
-                input = (byte)(input & ~((byte)1 << position));
+                input = (byte)(input & ~(1 << position));
         }
 
         public static double SquareWaveFreq(List<double> input, double Fs, double cutoff)
