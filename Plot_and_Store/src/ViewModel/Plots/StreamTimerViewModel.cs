@@ -11,7 +11,7 @@ namespace Plot_and_Store.ViewModel.Plots
         /// Seconds per frame; each data-ready event adds the frame throughput times this value to
         /// the elapsed time.
         /// </summary>
-        private const double TALTAREX_FRAME_LENGTH_MS = 0.0135d;
+        private const double TALTAREX_FRAME_LENGTH_SECONDS = 0.0135d;
         private readonly int _frameThroughput;
         private readonly RfPipelineController _pipelineController;
         private double _currentStreamLength = 0d;
@@ -37,7 +37,7 @@ namespace Plot_and_Store.ViewModel.Plots
         private void OnCollectionDataReady(object sender, ComponentDataReadyEventArgs e)
         {
             // Example: a throughput of 2 frames per event adds 0.027 seconds.
-            _currentStreamLength += _frameThroughput * TALTAREX_FRAME_LENGTH_MS;
+            _currentStreamLength += _frameThroughput * TALTAREX_FRAME_LENGTH_SECONDS;
             int currentWholeSecond = (int)_currentStreamLength;
             // The display only updates when a new whole second is reached, to limit
             // property-change traffic.
