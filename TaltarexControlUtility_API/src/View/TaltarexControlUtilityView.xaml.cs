@@ -34,7 +34,7 @@ namespace TaltarexControlUtility_API.View
         /// </summary>
         private void ListViewItem_MouseEnter(object sender, MouseEventArgs e)
         {
-            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)((FrameworkElement)(sender as ListViewItem)).DataContext;
+            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)(sender as ListViewItem).DataContext;
             _viewModel.OnSensorMouseOver(s);
         }
 
@@ -49,7 +49,7 @@ namespace TaltarexControlUtility_API.View
                 if (element is Button || element is ComboBox || element is ComboBoxItem)
                     return;
             }
-            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)((FrameworkElement)(sender as ListViewItem)).DataContext;
+            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)(sender as ListViewItem).DataContext;
             _viewModel.OnSensorClicked(s);
         }
 
@@ -65,7 +65,7 @@ namespace TaltarexControlUtility_API.View
         private void CheckBox_SetToIsSelected(object sender, RoutedEventArgs e)
         {
             CheckBox checkBox = sender as CheckBox;
-            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)((FrameworkElement)(sender as CheckBox)).DataContext;
+            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)(sender as CheckBox).DataContext;
             checkBox.IsChecked = s.IsSelected;
         }
 
