@@ -144,22 +144,22 @@ namespace TaltarexControlUtility_API.Model
 
 		private IParsedSampleModeModel GetModeForThisSensor(IParsedSampleModeModel mode)
 		{
-			IParsedSampleModeModel matchingIConfigurationMode = null;
+			IParsedSampleModeModel matchingMode = null;
 			foreach (IParsedSampleModeModel configurationSampleMode in ParsedSampleModes[mode.SourceValue])
 			{
 				if (mode.ModeString.Equals(configurationSampleMode.ModeString))
 				{
-					matchingIConfigurationMode = configurationSampleMode;
+					matchingMode = configurationSampleMode;
 					break;
 				}
 			}
-			if (matchingIConfigurationMode == null)
+			if (matchingMode == null)
 			{
 				// Throws if the mode's source has no mode with that string, rather than falling
 				// back to the saved mode.
 				throw new Exception("Could not find mode");
 			}
-			return matchingIConfigurationMode;
+			return matchingMode;
 		}
 
 		private void OnSensorDataPropertyChanged(object sender, PropertyChangedEventArgs e)

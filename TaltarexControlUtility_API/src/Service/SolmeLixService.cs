@@ -119,15 +119,15 @@ namespace TaltarexControlUtility_API.Service
         }
         private bool HasValidSensorFirmware(ITCUSensorBridge sensorBridge)
         {
-            string[] tmpStore = sensorBridge.FirmwareVersion.Split('-');
+            string[] versionParts = sensorBridge.FirmwareVersion.Split('-');
             int majorVersion;
             int minorVersion;
             // Accepts "major-minor" firmware strings. It returns false only when both parts parse,
             // the major is 40 and the minor is below 44. For example "40-43" is rejected while
             // "40-44" and "41-0" pass. A string that doesn't parse, or has no '-', counts as valid.
-            return !int.TryParse(tmpStore[0], out majorVersion)
-                || tmpStore.Length < 2
-                || !int.TryParse(tmpStore[1], out minorVersion)
+            return !int.TryParse(versionParts[0], out majorVersion)
+                || versionParts.Length < 2
+                || !int.TryParse(versionParts[1], out minorVersion)
                 || majorVersion != 40
                 || !(minorVersion < 44);
         }
@@ -269,16 +269,16 @@ namespace TaltarexControlUtility_API.Service
                 // skipped.
                 if (model.SensorType == e.SensorType && model.SensorId != e.SourceSensorId)
                 {
-                    IConfigurationService model_cs = model.ConfigurationService;
+                    IConfigurationService configurationService = model.ConfigurationService;
 
                     {
-                        model_cs.SetSelectedMode(e.Mode, true);
+                        configurationService.SetSelectedMode(e.Mode, true);
                         // The selection validity is read once per target, so every matching sensor
                         // is either saved or cleared.
                         if (Singleton.ApplicationState.SelectedSensors.IsValid)
-                            model_cs.SaveConfiguration(false);
+                            configurationService.SaveConfiguration(false);
                         else
-                            model_cs.ClearConfiguration();
+                            configurationService.ClearConfiguration();
                     }
                 }
             }

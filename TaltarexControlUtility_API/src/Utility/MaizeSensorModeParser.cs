@@ -109,49 +109,49 @@ namespace TaltarexControlUtility_API.Utility
                     if (token.Length > 0 && IsDigit(token[0]))
                     {
                         int start = 0;
-                        string part1 = ReadDigits(token, ref start);
-                        string part2 = token.Substring(start);
+                        string digits = ReadDigits(token, ref start);
+                        string unit = token.Substring(start);
 
-                        switch (part2)
+                        switch (unit)
                         {
                             case ModeConfiguration.Emg.UNIT_CHANNELS:
-                                parsedModes.Add(current + "Channels", part1);
+                                parsedModes.Add(current + "Channels", digits);
                                 break;
                             // A bare number is accepted only as a dash-containing range, which
                             // becomes the bandwidth; a plain number falls through to the error
                             // path.
                             case "":
-                                if (part1.Contains('-'))
+                                if (digits.Contains('-'))
                                 {
-                                    parsedModes.Add(ModeConfiguration.Emg.BANDWIDTH, part1);
+                                    parsedModes.Add(ModeConfiguration.Emg.BANDWIDTH, digits);
                                     break;
                                 }
 
                                 goto default;
                             case ModeConfiguration.Emg.UNIT_RATE:
-                                parsedModes.Add(current + "Rate", part1);
+                                parsedModes.Add(current + "Rate", digits);
                                 break;
                             case ModeConfiguration.Emg.UNIT_BITS:
-                                parsedModes.Add(current + "Bits", part1);
+                                parsedModes.Add(current + "Bits", digits);
                                 break;
                             // An accelerometer or gyro range unit switches the current output, so
                             // any rate or bits after it are keyed to that output.
                             case ModeConfiguration.Acc.UNIT_RANGE:
                                 current = ModeConfiguration.Acc.OUTPUT_MODE;
                                 configTypes.Add(current);
-                                parsedModes.Add(current + "Range", part1);
+                                parsedModes.Add(current + "Range", digits);
                                 break;
                             case ModeConfiguration.Gyro.UNIT_RANGE:
                                 current = ModeConfiguration.Gyro.OUTPUT_MODE;
                                 configTypes.Add(current);
-                                parsedModes.Add(current + "Range", part1);
+                                parsedModes.Add(current + "Range", digits);
                                 break;
                             case ModeConfiguration.Rms.UNIT_WINDOW:
                                 // The window unit counts as an RMS window only after an "RMS"
                                 // token; elsewhere it is an unknown token.
                                 if (current == ModeConfiguration.Rms.OUTPUT_MODE)
                                 {
-                                    parsedModes.Add(ModeConfiguration.Rms.RMS_WINDOW, part1);
+                                    parsedModes.Add(ModeConfiguration.Rms.RMS_WINDOW, digits);
                                     break;
                                 }
 
@@ -159,7 +159,7 @@ namespace TaltarexControlUtility_API.Utility
                             default:
                                 // A suffix starting with a comma marks a channel list, stored
                                 // whole as the active channels.
-                                if (part2.StartsWith(','))
+                                if (unit.StartsWith(','))
                                 {
                                     parsedModes.Add(ModeConfiguration.Emg.ACTIVE_CHANNELS, token);
                                     break;

@@ -34,8 +34,8 @@ namespace TaltarexControlUtility_API.View
         /// </summary>
         private void ListViewItem_MouseEnter(object sender, MouseEventArgs e)
         {
-            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)(sender as ListViewItem).DataContext;
-            _viewModel.OnSensorMouseOver(s);
+            TaltarexRfSensorViewModel sensor = (TaltarexRfSensorViewModel)(sender as ListViewItem).DataContext;
+            _viewModel.OnSensorMouseOver(sensor);
         }
 
         /// <summary>
@@ -49,8 +49,8 @@ namespace TaltarexControlUtility_API.View
                 if (element is Button || element is ComboBox || element is ComboBoxItem)
                     return;
             }
-            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)(sender as ListViewItem).DataContext;
-            _viewModel.OnSensorClicked(s);
+            TaltarexRfSensorViewModel sensor = (TaltarexRfSensorViewModel)(sender as ListViewItem).DataContext;
+            _viewModel.OnSensorClicked(sensor);
         }
 
         private void HeaderCheckBox_Click(object sender, RoutedEventArgs e)
@@ -65,8 +65,8 @@ namespace TaltarexControlUtility_API.View
         private void CheckBox_SetToIsSelected(object sender, RoutedEventArgs e)
         {
             CheckBox checkBox = sender as CheckBox;
-            TaltarexRfSensorViewModel s = (TaltarexRfSensorViewModel)(sender as CheckBox).DataContext;
-            checkBox.IsChecked = s.IsSelected;
+            TaltarexRfSensorViewModel sensor = (TaltarexRfSensorViewModel)(sender as CheckBox).DataContext;
+            checkBox.IsChecked = sensor.IsSelected;
         }
 
         /// <summary>

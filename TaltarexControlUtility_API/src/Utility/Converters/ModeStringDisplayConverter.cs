@@ -20,15 +20,15 @@ namespace TaltarexControlUtility_API.Utility.Converters
         /// </summary>
         private string RemoveSkinCheck(string modeString)
         {
-            var old = modeString.Split(',').ToList().FirstOrDefault(section => section.ToLower().Contains("skin"));
-            if (old != null)
+            var skinSection = modeString.Split(',').ToList().FirstOrDefault(section => section.ToLower().Contains("skin"));
+            if (skinSection != null)
             {
-                var index = modeString.IndexOf(old) + old.Length;
+                var index = modeString.IndexOf(skinSection) + skinSection.Length;
                 if (index < modeString.Length && modeString[index] == ',')
                 {
-                    old += ",";
+                    skinSection += ",";
                 }
-                return modeString.Replace(old, "");
+                return modeString.Replace(skinSection, "");
             }
             return modeString;
         }
