@@ -16,7 +16,7 @@ namespace TaltarexControlUtility_API.Model
         /// <summary>
         /// Maize sensors report pipe-separated mode strings.
         /// </summary>
-        private const int MAIZE_SENSOR_TYPE = 29;
+        internal const int MAIZE_SENSOR_TYPE = 29;
 
         private ITCUSensorBridge _sensorData;
         private bool _isSelected;

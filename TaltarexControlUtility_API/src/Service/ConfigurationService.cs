@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using TaltarexControlUtility_API.Model;
 using TaltarexControlUtility_API.Model.Interfaces;
 using TaltarexControlUtility_API.Service.Interfaces;
 using TaltarexControlUtility_API.Utility;
@@ -242,7 +243,7 @@ namespace TaltarexControlUtility_API.Service
         /// </summary>
         private IParsedSampleModeModel GetDefaultMode()
         {
-            if (_sensorModel.SensorType == 29 && _selectedConfigurationSource == ConfigurationSource.EMG)
+            if (_sensorModel.SensorType == TaltarexRfSensorModel.MAIZE_SENSOR_TYPE && _selectedConfigurationSource == ConfigurationSource.EMG)
             {
                 foreach (var modeModel in _configurationModel.ParsedSampleModes[_selectedConfigurationSource])
                 {
