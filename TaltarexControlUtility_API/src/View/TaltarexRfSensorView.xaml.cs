@@ -5,7 +5,7 @@ using System.Windows.Input;
 namespace TaltarexControlUtility_API.View
 {
     /// <summary>
-    /// Interaction logic for trignorfsensorview.xaml
+    /// Interaction logic for TaltarexRfSensorView.xaml
     /// </summary>
     public partial class TaltarexRfSensorView : UserControl
     {
