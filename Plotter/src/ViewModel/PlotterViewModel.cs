@@ -896,7 +896,7 @@ namespace Plotter.ViewModel
             {
                 if (plot.PlotViewModel.Name == plotName)
                 {
-                    return plot.GetView() as UserControl;
+                    return plot.GetView();
                 }
             }
             return null;
@@ -907,14 +907,14 @@ namespace Plotter.ViewModel
             {
                 if (plot.PlotViewModel.Name == plotName)
                 {
-                    return plot.GetView() as UserControl;
+                    return plot.GetView();
                 }
             }
             return null;
         }
         public UserControl GetPlotControlPanel()
         {
-            return PlotsControlPanel.View as UserControl;
+            return PlotsControlPanel.View;
         }
         /// <summary>
         /// Used for PostMode
@@ -965,7 +965,7 @@ namespace Plotter.ViewModel
                     series.Stroke ?? Color.FromArgb(255, 0, 0, 0));
                 this.PropertyChanged += OverviewViewModel.OnPlotterViewModelPropertyChanged;
 
-                return OverviewViewModel.OverviewControl as Control;
+                return OverviewViewModel.OverviewControl;
             }
             return null;
         }
@@ -1178,7 +1178,7 @@ namespace Plotter.ViewModel
             var result = new List<UserControl>();
             foreach (var plot in customPlotsPost)
             {
-                result.Add(plot.GetView() as UserControl);
+                result.Add(plot.GetView());
             }
             return result;
         }

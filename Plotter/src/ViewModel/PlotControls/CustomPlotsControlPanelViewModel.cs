@@ -254,7 +254,7 @@ namespace Plotter.ViewModel.PlotControls
                         if (IsYAxisScaleLock)
                         {
                             //Bind the y axis range to the binding for the specific channel type
-                            if (!ct.Equals("ANALOG") && _plotterViewModel.channelTypeBindings[ct].Source != (object)yAxis && yAxis.Name.Contains(ct))
+                            if (!ct.Equals("ANALOG") && _plotterViewModel.channelTypeBindings[ct].Source != yAxis && yAxis.Name.Contains(ct))
                             {
                                 BindingOperations.SetBinding(yAxis, AxisCore.VisibleRangeProperty, _plotterViewModel.channelTypeBindings[ct]);
                             }
@@ -262,9 +262,9 @@ namespace Plotter.ViewModel.PlotControls
                         else
                         {
                             //Remove the value binding on y axis range to act as its own individual y axis range
-                            IRange temp = (DoubleRange)yAxis.VisibleRange;
+                            var temp = (DoubleRange)yAxis.VisibleRange;
                             BindingOperations.ClearBinding(yAxis, AxisCore.VisibleRangeProperty);
-                            yAxis.VisibleRange = new DoubleRange((temp as DoubleRange).Min, (temp as DoubleRange).Max);
+                            yAxis.VisibleRange = new DoubleRange(temp.Min, temp.Max);
                         }
                     }
                 }
