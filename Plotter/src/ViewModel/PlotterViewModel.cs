@@ -983,9 +983,7 @@ namespace Plotter.ViewModel
         }
         public void SetPlotModeConfiguration()
         {
-            var mode = PlotMode;
-
-            switch (mode)
+            switch (PlotMode)
             {
 
                 default:

@@ -320,8 +320,7 @@ namespace Plotter.ViewModel.PlotControls
         {
             // Reads the first stacked plot only, on the assumption that all plots share one window
             // size; throws if there are none.
-            var t = GetStackedPlots()[0].PlotViewModel.ViewportManager.WindowSize;
-            CurrentScrollingXZoomValue = t;
+            CurrentScrollingXZoomValue = GetStackedPlots()[0].PlotViewModel.ViewportManager.WindowSize;
         }
 
         private void OnAddEvent(object commandParameter)

@@ -492,7 +492,7 @@ namespace Plotter.ViewModel.Plots
         
         protected NumericAxis CreateNewYAxis(int plotIndex)
         {
-            var yAxis = new NumericAxis
+            return new NumericAxis
             {
                 Id = GetYAxisId(plotIndex),
                 Width = 45,
@@ -506,8 +506,6 @@ namespace Plotter.ViewModel.Plots
                 DrawMajorBands = false,
                 DrawMajorTicks = false
             };
-
-            return yAxis;
         }
 
         protected abstract PlotLegendViewModel CreateNewPlotLegend(int plotIndex);
