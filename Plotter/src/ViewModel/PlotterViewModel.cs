@@ -264,9 +264,9 @@ namespace Plotter.ViewModel
         /// </summary>
         private void OnDragCurrentXFrame(object sender, AnnotationDragDeltaEventArgs e)
         {
-            var eventIndicator = sender as CurrentFrameIndicatorViewModel;
+            var frameIndicator = sender as CurrentFrameIndicatorViewModel;
 
-            double x1 = (double)eventIndicator.X1;
+            double x1 = (double)frameIndicator.X1;
 
 
             currentFrameControl.currentFrameSlider.Value = x1;
@@ -276,14 +276,14 @@ namespace Plotter.ViewModel
 
             foreach (var plot in customPlotsPost)
             {
-                var eis = plot.PlotViewModel.Annotations.Where(annotation => annotation.GetType() == typeof(CurrentFrameIndicatorViewModel));
+                var frameIndicators = plot.PlotViewModel.Annotations.Where(annotation => annotation.GetType() == typeof(CurrentFrameIndicatorViewModel));
 
-                foreach (CurrentFrameIndicatorViewModel ei in eis)
+                foreach (CurrentFrameIndicatorViewModel indicator in frameIndicators)
                 {
-                    if (ei.Name.Contains("MainX"))
+                    if (indicator.Name.Contains("MainX"))
                     {
 
-                        ei.X1 = x1;
+                        indicator.X1 = x1;
                     }
                 }
 
@@ -515,12 +515,12 @@ namespace Plotter.ViewModel
 
             foreach (var plot in customPlotsPost)
             {
-                var eis = plot.PlotViewModel.Annotations.Where(annotation => annotation.GetType() == typeof(CurrentFrameIndicatorViewModel));
-                foreach (CurrentFrameIndicatorViewModel ei in eis)
+                var frameIndicators = plot.PlotViewModel.Annotations.Where(annotation => annotation.GetType() == typeof(CurrentFrameIndicatorViewModel));
+                foreach (CurrentFrameIndicatorViewModel indicator in frameIndicators)
                 {
-                    if (ei.Name.Contains("MainX"))
+                    if (indicator.Name.Contains("MainX"))
                     {
-                        ei.X1 = x1;
+                        indicator.X1 = x1;
                     }
                 }
             }

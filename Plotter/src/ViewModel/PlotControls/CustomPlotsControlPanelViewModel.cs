@@ -247,9 +247,9 @@ namespace Plotter.ViewModel.PlotControls
         {
             foreach (var ct in _plotterViewModel.channelTypeBindings.Keys)
             {
-                foreach (var plotMetricVM in GetStackedPlots())
+                foreach (var plot in GetStackedPlots())
                 {
-                    foreach (NumericAxis yAxis in plotMetricVM.PlotViewModel.YAxes)
+                    foreach (NumericAxis yAxis in plot.PlotViewModel.YAxes)
                     {
                         if (IsYAxisScaleLock)
                         {
@@ -273,46 +273,46 @@ namespace Plotter.ViewModel.PlotControls
 
         private void UpdateCurrentXZoomSize()
         {
-            foreach (var plotMetricVM in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
                 // Only window sizes from 0.05 to 30 are applied; values outside that are kept in
                 // the property but not sent to the viewport.
                 if (CurrentScrollingXZoomValue <= 30 && CurrentScrollingXZoomValue >= 0.05)
                 {
-                    plotMetricVM.PlotViewModel.ViewportManager.SetWindowSize(CurrentScrollingXZoomValue);
+                    plot.PlotViewModel.ViewportManager.SetWindowSize(CurrentScrollingXZoomValue);
                 }
             }
         }
 
         private void UpdatePanSelection()
         {
-            foreach (var plotMetricVM in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
-                plotMetricVM.PlotViewModel.UpdatePanSelection(IsPanSelected);
+                plot.PlotViewModel.UpdatePanSelection(IsPanSelected);
             }
         }
 
         private void UpdateYAutoScale()
         {
-            foreach (var plotMetricVM in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
-                plotMetricVM.PlotViewModel.UpdateYAutoScale(IsYAxisAutoScale);
+                plot.PlotViewModel.UpdateYAutoScale(IsYAxisAutoScale);
             }
         }
 
         private void SetMetricsPanesVisibility(bool areVisible)
         {
-            foreach (var plotMetricVM in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
-                plotMetricVM.SetMetricsPanesVisibility(areVisible);
+                plot.SetMetricsPanesVisibility(areVisible);
             }
         }
 
         private void ToggleMetricsPanesVisibility()
         {
-            foreach (var plotMetricVM in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
-                plotMetricVM.SetMetricsPanesVisibility(!plotMetricVM.AreMetricsPanesExpanded);
+                plot.SetMetricsPanesVisibility(!plot.AreMetricsPanesExpanded);
             }
         }
 
@@ -359,17 +359,17 @@ namespace Plotter.ViewModel.PlotControls
             // Turns auto-scale off first, or the next auto-range pass would override the one-shot
             // range.
             if (IsYAxisAutoScale) IsYAxisAutoScale = false;
-            foreach (var plotMetricVm in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
-                plotMetricVm.PlotViewModel.QuickYAutoScale();
+                plot.PlotViewModel.QuickYAutoScale();
             }
         }
         private void OnYAxisBounds(object commandParameter)
         {
             if (IsYAxisAutoScale) IsYAxisAutoScale = false;
-            foreach (var plotMetricVm in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
-                plotMetricVm.PlotViewModel.GoToYBounds();
+                plot.PlotViewModel.GoToYBounds();
             }
         }
 

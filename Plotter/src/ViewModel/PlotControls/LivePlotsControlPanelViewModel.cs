@@ -38,9 +38,9 @@ namespace Plotter.ViewModel.PlotControls
         /// </summary>
         public override void OnResetView(object commandParameter)
         {
-            foreach (var plotMetricVM in GetStackedPlots())
+            foreach (var plot in GetStackedPlots())
             {
-                plotMetricVM.PlotViewModel.ViewportManager.GoToLiveTrace();
+                plot.PlotViewModel.ViewportManager.GoToLiveTrace();
             }
             CanResetView = false;
         }

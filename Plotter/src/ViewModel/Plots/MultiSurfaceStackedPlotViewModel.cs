@@ -33,9 +33,9 @@ namespace Plotter.ViewModel.Plots
                 _numberOfCharts = value;
                 for (int i = 0; i < _numberOfCharts; i++)
                 {
-                    var yAxisViewModel = CreateNewYAxis(i);
+                    var yAxis = CreateNewYAxis(i);
                     var plotSurfaceViewModel = AddPlotToStack(i, XyDirection.XYDirection, false, true, false);
-                    plotSurfaceViewModel.AddYAxis(yAxisViewModel);
+                    plotSurfaceViewModel.AddYAxis(yAxis);
                     ((View as MultiSurfaceStackedPlot).plotSurfacePanel).Children.Add(plotSurfaceViewModel.View);
                 }
 
