@@ -9,7 +9,7 @@ namespace EldaDex.Plotter
 {
     internal class PlotterTaltarexChannel : IPlotterChannel
     {
-        private const int AvantiSensorType = 29;
+        private const int MaizeSensorType = 29;
 
         public string Name { get; set; } = "TaltarexChannel";
         public int SensorType { get; set; } = 1;
@@ -24,7 +24,7 @@ namespace EldaDex.Plotter
         public PlotterTaltarexChannel(ChannelTaltarex channel, int sensorType)
         {
             SensorType = sensorType;
-            if(sensorType == AvantiSensorType)
+            if(sensorType == MaizeSensorType)
             {
                 SampleRate = channel.NativeSampleRate;
             }
@@ -51,9 +51,9 @@ namespace EldaDex.Plotter
                 case "EMG":
                 case "RMS":
                 case "ANALOG":
-                    // Avanti EMG, RMS and analog channels get a fixed span of 100; every other
+                    // Maize EMG, RMS and analog channels get a fixed span of 100; every other
                     // sensor type gets 5.5.
-                    YaxisRange = (SensorType == AvantiSensorType) ? 100 : 5.5;
+                    YaxisRange = (SensorType == MaizeSensorType) ? 100 : 5.5;
                     break;
                 case "ACC":
                 {
