@@ -29,8 +29,8 @@ namespace EldaDex.Plotter.ViewModel
             // plot is stacked below.
             if(_plotCount++ != 0)
             {
-                var lastPlotStackePlot = View.Plots.Children[View.Plots.Children.Count - 1] as CustomStackedPlot;
-                var lastBaseStackedPlot = GetStackedPlotViewModel(lastPlotStackePlot);
+                var lastStackedPlot = View.Plots.Children[View.Plots.Children.Count - 1] as CustomStackedPlot;
+                var lastBaseStackedPlot = GetStackedPlotViewModel(lastStackedPlot);
                 lastBaseStackedPlot.Plots.Last().XAxisVisibility = Visibility.Collapsed;
             }
 

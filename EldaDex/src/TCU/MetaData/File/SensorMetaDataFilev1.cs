@@ -52,13 +52,13 @@ namespace EldaDex.TCU.MetaData.File
         {
             foreach (var sensor in sensors)
             {
-                var measage = serializer.Serialize(sensor);
+                var message = serializer.Serialize(sensor);
                 var messageLength = new byte[4];
                 // Copies the int's bytes in machine byte order, so a length of 300 becomes four
                 // bytes on disk that Read copies back the same way.
-                Buffer.BlockCopy(new int[] { measage.Length }, 0, messageLength, 0, 4);
+                Buffer.BlockCopy(new int[] { message.Length }, 0, messageLength, 0, 4);
                 writer.Write(messageLength);
-                writer.Write(measage);
+                writer.Write(message);
             }
         }
 
