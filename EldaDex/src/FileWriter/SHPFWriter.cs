@@ -26,9 +26,9 @@ namespace EldaDex.FileWriter {
         private ShpfWriter shpfWriter;
 
         internal SHPFWriter(DelsysParameters delsysParameters, 
-                            RfPipelineController rfPipeline) : base(".shpf", delsysParameters) {
+                            RfPipelineController pipelineController) : base(".shpf", delsysParameters) {
             _shpfFileHistory = new List<string>();
-            _pipelineController = rfPipeline;
+            _pipelineController = pipelineController;
         }
 
         /// <summary>
@@ -163,28 +163,28 @@ namespace EldaDex.FileWriter {
             // The CSV sits beside the .shpf and takes the name up to the first dot, so "a.b.shpf"
             // becomes "a.csv".
             string csvFileLocation = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(shpfFileLocation)), Path.GetFileName(shpfFileLocation).Split('.')[0] + ".csv");
-            int maxColumnCount = 0;
+            int maxRowCount = 0;
 
             // The first pass only finds the longest vector, because each vector becomes a column
             // and its length sets the row count.
             foreach (var vector in MasterBridge.Instance.GetShpfFileData(shpfFileLocation, true)) {
-                if (vector.Count > maxColumnCount)
-                    maxColumnCount = vector.Count;
+                if (vector.Count > maxRowCount)
+                    maxRowCount = vector.Count;
             }
-            string[] rows = new string[maxColumnCount];
+            string[] rows = new string[maxRowCount];
 
-            int rowCount = 0;
+            int columnIndex = 0;
             foreach (var vector in MasterBridge.Instance.GetShpfFileData(shpfFileLocation, true)) {
-                int columnCount = 0;
+                int rowIndex = 0;
                 foreach (var val in vector) {
                     // Each vector fills one column. A comma goes before every value after the
                     // first column, so shorter vectors leave their lower rows with fewer fields.
-                    if (rowCount > 0)
-                        rows[columnCount] += ",";
-                    rows[columnCount] += val;
-                    columnCount++;
+                    if (columnIndex > 0)
+                        rows[rowIndex] += ",";
+                    rows[rowIndex] += val;
+                    rowIndex++;
                 }
-                rowCount++;
+                columnIndex++;
             }
 
             using (StreamWriter file = new StreamWriter(csvFileLocation)) {
