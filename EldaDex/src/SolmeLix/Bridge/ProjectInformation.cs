@@ -178,9 +178,9 @@ namespace SolmeLix.Bridge
                 // are skipped.
                 if (underscoreIndex != -1
                     && TrialName == trial.Substring(0, underscoreIndex)
-                    && int.TryParse(trial.Substring(underscoreIndex+1, trial.Length-underscoreIndex-1), out var num))
+                    && int.TryParse(trial.Substring(underscoreIndex+1, trial.Length-underscoreIndex-1), out var trialNumber))
                 {
-                    lastTrialNumber = Math.Max(lastTrialNumber, num);
+                    lastTrialNumber = Math.Max(lastTrialNumber, trialNumber);
                 }
             }
 
