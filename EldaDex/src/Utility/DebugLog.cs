@@ -9,7 +9,7 @@ namespace EldaDex.Utility
     internal static class DebugLog
     {
         //Messages go to the trace output by default, but can be swapped to write to a log.
-        public static Action<string, object[]> LoggingStream { get; set; } = WriteToConsole;
+        public static Action<string, object[]> LoggingStream { get; set; } = WriteToTrace;
 
         public static void Write(string format, params object[] args)
         {
@@ -17,7 +17,7 @@ namespace EldaDex.Utility
             LoggingStream?.Invoke(format, args);
         }
 
-        private static void WriteToConsole(string format, params object[] args)
+        private static void WriteToTrace(string format, params object[] args)
         {
             Trace.WriteLine(args.Length == 0 ? format : string.Format(format, args));
         }
