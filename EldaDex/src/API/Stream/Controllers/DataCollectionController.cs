@@ -90,7 +90,7 @@ namespace EldaDex.API.Stream.Controllers
                 {
                     // Pairs each selected TCU sensor with the plotter component that has the same
                     // SensorId; First throws if the plotter has no such component.
-                    foreach (ITCUSensorBridge tcuSensor in _moduleCollection.TCU.Sensors.Where((ITCUSensorBridge comp) => (comp as TCUSensorBridge).IsSelected))
+                    foreach (ITCUSensorBridge tcuSensor in _moduleCollection.TCU.Sensors.Where((ITCUSensorBridge comp) => comp.IsSelected))
                     {
                         var s = _moduleCollection.Plotter.PlotterViewModel.components.First((global::Plotter.Model.IPlotterComponent comp) => comp.SensorId == tcuSensor.SensorId);
                         foreach (ITCUSensorChannelBridge tcuChan in tcuSensor.Channels)
