@@ -393,13 +393,11 @@ namespace EldaDex.API
             {
                 // Preview mode always uses an untimed start, even when TimedCollection is set, so
                 // a preview never stops by itself and writes no files.
-                var result = TimedCollection && !PreviewMode
-                    ? await _streamController.StartTimedAsync(onCollectionDataReady, CollectionTimeValue, delayTime)
-                    : await _streamController.StartAsync(onCollectionDataReady);
-                
                 // Throws if ConfigureBridge has never succeeded, because _streamController is then
                 // null; the exception is logged and false is returned.
-                return result;
+                return TimedCollection && !PreviewMode
+                    ? await _streamController.StartTimedAsync(onCollectionDataReady, CollectionTimeValue, delayTime)
+                    : await _streamController.StartAsync(onCollectionDataReady);
             }
             catch (Exception e)
             {

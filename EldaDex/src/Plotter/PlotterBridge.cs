@@ -144,9 +144,7 @@ namespace EldaDex.Plotter
             // being sent to an empty view model.
             if (!IsConfigured) return;
             
-            List<double>[] newData = null;
-
-            newData = ParseSensorData(e.Data);
+            List<double>[] newData = ParseSensorData(e.Data);
 
             if (newData != null) PlotterViewModel.Update(newData);
         }
