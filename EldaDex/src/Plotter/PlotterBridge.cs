@@ -757,33 +757,33 @@ namespace EldaDex.Plotter
             {
                 for (int k = 0; k < simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].SimChannels.Count; k++)
                 {
-                    SimulatedComponent temp = null;
+                    SimulatedComponent component = null;
                     for (int j = 0; j < components.Count; j++)
                     {
                         // Channels are matched to an existing component by sensor id, so channels
                         // of one sensor listed under several entries end up on one component.
                         if (components[j].SensorId == simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].SimChannels[k].SensorId)
                         {
-                            temp = components[j];
+                            component = components[j];
                         }
                     }
-                    if (temp == null)
+                    if (component == null)
                     {
-                        temp = new SimulatedComponent(simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].name, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].SimChannels[k].SensorId, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].type, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].mode, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].number);
-                        components.Add(temp);
+                        component = new SimulatedComponent(simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].name, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].SimChannels[k].SensorId, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].type, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].mode, simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].number);
+                        components.Add(component);
                     }
                     var dataset = new List<double>();
                     for (int i1 = 0; i1 < simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].SimChannels[k].GetConstants().Count; i1++)
                     {
                         dataset.Add((double)simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].SimChannels[k].GetConstants()[i1]);
                     }
-                    temp.Channels.Add(new SimulatedChannel
+                    component.Channels.Add(new SimulatedChannel
                     (simPipeline.TaltarexSimulatedManager.ComponentsShpf[i].SimChannels[k], dataset));
                     // Older files carry no usable type for the 16-channel component. Any sensor
                     // reaching 9 channels is marked type 29 so the 16-channel layout can apply.
-                    if (temp.Channels.Count >= 9)
+                    if (component.Channels.Count >= 9)
                     {
-                        temp.Type = 29;
+                        component.Type = 29;
                     }
                 }
             }

@@ -92,10 +92,10 @@ namespace EldaDex.API.Stream.Controllers
                     // SensorId; First throws if the plotter has no such component.
                     foreach (ITCUSensorBridge tcuSensor in _moduleCollection.TCU.Sensors.Where((ITCUSensorBridge comp) => comp.IsSelected))
                     {
-                        var s = _moduleCollection.Plotter.PlotterViewModel.components.First((global::Plotter.Model.IPlotterComponent comp) => comp.SensorId == tcuSensor.SensorId);
+                        var plotterComponent = _moduleCollection.Plotter.PlotterViewModel.components.First((global::Plotter.Model.IPlotterComponent comp) => comp.SensorId == tcuSensor.SensorId);
                         foreach (ITCUSensorChannelBridge tcuChan in tcuSensor.Channels)
                         {
-                            var channel = s.Channels.FirstOrDefault((global::Plotter.Model.IPlotterChannel chan) => chan.InternalName == (tcuChan as TCUSensorChannelBridge).InternalName);
+                            var channel = plotterComponent.Channels.FirstOrDefault((global::Plotter.Model.IPlotterChannel chan) => chan.InternalName == (tcuChan as TCUSensorChannelBridge).InternalName);
                             if (channel is null)
                                 continue;
                             // An inactive TCU channel hides its plot channel, but an active one
