@@ -9,7 +9,7 @@ namespace EldaDex.API.Events
     /// </summary>
     internal class DelayedDataReadyEventRaiser
     {
-        private const double TALTAREX_FRAME_LENGTH_MS = 0.0135;
+        private const double TALTAREX_FRAME_LENGTH_SECONDS = 0.0135;
 
         private readonly Action<object, ComponentDataReadyEventArgs> _raiseDataReady;
         private readonly int _frameThroughput;
@@ -34,7 +34,7 @@ namespace EldaDex.API.Events
         {
             // Each swallowed callback adds frameThroughput frames of fixed length, e.g. 1000
             // frames add 13.5 to the timer.
-            _currentTime += _frameThroughput * TALTAREX_FRAME_LENGTH_MS;
+            _currentTime += _frameThroughput * TALTAREX_FRAME_LENGTH_SECONDS;
         }
 
         public void OnCollectionDataReady(object sender, ComponentDataReadyEventArgs e)
